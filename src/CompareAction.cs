@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace MS.Services
+{
+	public enum CompareAction
+	{
+		Change, New, Remove
+	}
+}

@@ -1,0 +1,9 @@
+namespace MS.Services.Compression
+{	
+	public enum CompressionLevels
+	{				
+		Normal, 
+		High,
+		Low		
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using MS.Services.Configuration;
+using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
+
+namespace MS.Services
+{
+	public class DefinitionGeneratorFactory
+	{
+	
+		public static IDefinitionGenerator CreateDefinitionGenerator(ServiceProviderData serviceProviderData, string definitionGeneratorName)
+		{
+			if (serviceProviderData == null)
+				throw new ServiceNotFoundException("");
+
+			if (String.IsNullOrEmpty(definitionGeneratorName) || !serviceProviderData.DefinitionGenerators.Contains(definitionGeneratorName))
+				throw new DefinitionGeneratorNotFoundException(serviceProviderData.Name, definitionGeneratorName);
+
+			DefinitionGeneratorData generatorData = serviceProviderData.DefinitionGenerators.Get(definitionGeneratorName);
+			IDefinitionGenerator definitionGenerator = Activator.CreateInstance(generatorData.Type, new object[] { generatorData }) as IDefinitionGenerator;
+		
+			if (definitionGenerator == null)
+				throw new DefinitionGeneratorNotFoundException(serviceProviderData.Name, definitionGeneratorName);
+
+            definitionGenerator.ServiceProviderData = serviceProviderData;
+            return definitionGenerator;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace MS.Services.Generators.XMLRPCClasses
+{
+	public enum XMLRPCIntType
+	{
+		Int, I4
+	}
+}

@@ -1,0 +1,9 @@
+using MS.Services.Configuration;
+
+namespace MS.Services
+{
+	public interface IScriptValidator
+	{
+		bool Validate(ParameterData parameterData, string data);
+	}
+}

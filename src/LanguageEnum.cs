@@ -1,0 +1,9 @@
+namespace MS.Services
+{
+	public enum LanguageEnum
+	{
+		CSharp,
+		VisualBasic,
+		JScript,
+	}
+}

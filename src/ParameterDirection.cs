@@ -1,0 +1,10 @@
+using System.Security;
+
+namespace MS.Services
+{
+	public enum ParameterDirection
+	{
+		Input, Output, InputOutput, Return
+	}
+
+}

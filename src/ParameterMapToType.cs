@@ -1,0 +1,13 @@
+using System.Security;
+
+namespace MS.Services
+{
+    public enum ParameterMapToType
+    {
+        Empty,
+        Header,
+        Cookie,
+        Credential,
+        StaticValue
+    }
+}

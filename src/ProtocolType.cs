@@ -1,0 +1,8 @@
+namespace MS.Services
+{
+	public enum ProtocolType
+	{
+		http,
+		https
+	}
+}

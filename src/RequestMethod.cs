@@ -1,0 +1,7 @@
+namespace MS.Services
+{
+	public enum RequestMethod
+	{
+		Post,Get
+	}
+}

@@ -1,0 +1,13 @@
+using System.Security;
+
+namespace MS.Services
+{
+	public enum ShieldParameterMapToType
+	{
+		AtomParameter,
+		Header,
+		Cookie,
+		Credential,
+		StaticValue
+	}
+}

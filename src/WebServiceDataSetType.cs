@@ -1,0 +1,11 @@
+namespace MS.Services
+{
+	/// <summary>
+	/// Summary description for WebServiceDataSetType.
+	/// </summary>
+	public enum WebServiceDataSetType
+	{
+		DiffGram,
+		Xml
+	}
+}
