@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
-using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.Design;
 using MS.Services.Configuration;
 using MS.Services.Properties;
 using System.Configuration;

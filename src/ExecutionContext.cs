@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Text;
 using Microsoft.Practices.EnterpriseLibrary.Security.Cryptography;
-using MS.Services.Logging;
 using System.Xml;
 using System.Xml.Serialization;
 

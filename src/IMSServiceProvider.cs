@@ -26,12 +26,18 @@ namespace MS.Services
 		bool UseBasicAuthentication {
 			get;
 		}
+		/// <summary>
+		/// Only used by SOAP services.
+		/// </summary>
 		string TargetNamespace {
 			get;
 		}
 		string CacheManagerName {
 			get;
 		}
+		/// <summary>
+		/// Write-only; sets the atom and service for the next Execute call.
+		/// </summary>
 		string Atom {
 			set;
 		}

@@ -343,7 +343,7 @@ namespace MS.Services
 					// Assumes the atom has at least one parameter; Get(0) on an empty list is
 					// reached before any bounds check.
 					while (param.Direction == ParameterDirection.Return ||
-					       param.MapTo.Type != ParameterMapToType.Unspecified ||
+					       param.MapTo.Type != ParameterMapToType.Empty ||
 					       param.Direction == ParameterDirection.Output)
 					{
 						j++;
@@ -545,7 +545,7 @@ namespace MS.Services
 				{
 					//NOOP
 				}
-				else if (parameter.MapTo != null && parameter.MapTo.Type != ParameterMapToType.Unspecified)
+				else if (parameter.MapTo != null && parameter.MapTo.Type != ParameterMapToType.Empty)
 				{
 					switch (parameter.MapTo.Type)
 					{
@@ -673,10 +673,10 @@ namespace MS.Services
 			if (value != null)
 			{
 				if (parameter.Type == ParameterTypeType.Char ||
-				    parameter.Type == ParameterTypeType.Unspecified)
+				    parameter.Type == ParameterTypeType.String)
 				{
 					string stringValue = value.ToString ();
-					// Length is checked only for Char or Unspecified types; a value of 11
+					// Length is checked only for Char or String types; a value of 11
 					// characters with Size 10 is rejected.
 					if (stringValue.Length > parameter.Size)
 					{

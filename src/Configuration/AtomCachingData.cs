@@ -5,7 +5,6 @@ using System.Configuration;
 using System.Resources;
 using MS.Services.Properties;
 using System.Collections.Generic;
-using MS.Services.Utility;
 
 namespace MS.Services.Configuration
 {

@@ -105,7 +105,7 @@ namespace MS.Services.Configuration {
 				// The result is cached after the first read. Generators added or removed later are
 				// not reflected until a new instance is created.
 				if (!webServiceScanned) {
-					isWebService = Generators.Contains(Properties.Resources.WebServiceGenerator);
+					isWebService = Generators.Contains(MS.Services.Properties.Resources.WebServiceGenerator);
 					webServiceScanned = true;
 				}
 				return isWebService;
@@ -264,7 +264,7 @@ namespace MS.Services.Configuration {
 			// parameter.
 			bool hasInput = false;
 			foreach (ParameterData parameter in Parameters) {
-				if (parameter.Direction == ParameterDirection.In || parameter.Direction == ParameterDirection.InputOutput) {
+				if (parameter.Direction == ParameterDirection.Input || parameter.Direction == ParameterDirection.InputOutput) {
 					hasInput = true;
 				}
 			}

@@ -2,7 +2,6 @@ using System.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder;
 using MS.Services.Configuration;
-using MS.Services.Generators.JSONRPCClasses;
 using MS.Services.DefinitionGenerators;
 
 namespace MS.Services.Configuration

@@ -8,7 +8,6 @@ using MS.Services.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder;
 using Microsoft.Practices.ObjectBuilder2;
-using MS.Services.Service;
 using MS.Services.Validators;
 
 namespace MS.Services.Configuration

@@ -157,7 +157,7 @@ namespace MS.Services.DefinitionGenerators
             {
                 ParameterData parameter = data.Parameters.Get(i);
                 if (parameter.Direction == ParameterDirection.Input &&
-                    parameter.MapTo.Type == FieldTypeEnum.Parameter)
+                    parameter.MapTo.Type == ParameterMapToType.Empty)
                 {
                     // A comma goes before every entry except the first.
                     if (!isFirst)
@@ -198,7 +198,7 @@ namespace MS.Services.DefinitionGenerators
                     ParameterData parameter = parameters.Get(i);
 
                     if (parameter.Direction == ParameterDirection.Input &&
-                        parameter.MapTo.Type == FieldTypeEnum.Parameter)
+                        parameter.MapTo.Type == ParameterMapToType.Empty)
                     {
                         string parameterName = parameter.Name;
                         if (!parameter.IsNullable)
@@ -257,7 +257,7 @@ namespace MS.Services.DefinitionGenerators
                 {
                     ParameterData parameter = parameters.Get(i);
                     if (parameter.Direction == ParameterDirection.Input &&
-                        parameter.MapTo.Type == FieldTypeEnum.Parameter)
+                        parameter.MapTo.Type == ParameterMapToType.Empty)
                     {
                         resultList.Add(parameter.Name + " : " + ToASType(parameter.Type));
                     }

@@ -190,7 +190,7 @@ blockquote {margin-top:0px;margin-left:0px;margin-right:0px;margin-bottom:0px;pa
 
                // Only a known mapping that isn't a static value is described as being supplied
                // from its source.
-               if(pd.MapTo != null && pd.MapTo.Type != ParameterMapToType.Unknown && pd.MapTo.Type != ParameterMapToType.StaticValue) {
+               if(pd.MapTo != null && pd.MapTo.Type != ParameterMapToType.Empty && pd.MapTo.Type != ParameterMapToType.StaticValue) {
                   w.Append("<b>This parameter Maps to:</b> ");
                   w.Append(pd.MapToString);
                   w.Append("<br><small>This means you don't have to pass this parameter. It is consumed from its source.</small><br>");
@@ -238,7 +238,7 @@ blockquote {margin-top:0px;margin-left:0px;margin-right:0px;margin-bottom:0px;pa
 			string mapstr = "";
 
 			foreach(ParameterData pd in atom.Parameters) {
-				if(pd.MapTo == null || pd.MapTo.Type == ParameterMapToType.Unknown) {
+				if(pd.MapTo == null || pd.MapTo.Type == ParameterMapToType.Empty) {
 					string paramdef = @"<i>" + pd.Type.ToString() + "</i>" + @" <b>" + pd.Name + @"</b>";
 					if(pd.IsNullable) {
 						// Square brackets mark a parameter that accepts null.

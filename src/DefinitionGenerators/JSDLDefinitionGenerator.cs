@@ -4,10 +4,8 @@ using System.Collections.Specialized;
 using System.Text;
 using MS.Services;
 using MS.Services.Configuration;
-using MS.Services.Generators.CSVNamespace;
 using MS.Services.Generators.JSONClasses;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
-using MS.Services.Helper;
 
 namespace MS.Services.DefinitionGenerators
 {
@@ -52,7 +50,7 @@ namespace MS.Services.DefinitionGenerators
             {
                 // The atom named "Exception" is never emitted, nor is any atom without the JSON
                 // generator, since the generated calls target the .json endpoint.
-                if (atom.Name != "Exception" && atom.Generators.Contains(ExtensionHelper.Extensions["JSON"]))
+                if (atom.Name != "Exception" && atom.Generators.Contains(Helper.ExtensionHelper.Extensions["JSON"]))
                 {
                     JSDLMethod(baseURL, atom, writer, async, sync);
                 }
@@ -77,7 +75,7 @@ namespace MS.Services.DefinitionGenerators
             string paramters = GetJSDLRequestParameters(list, data.Parameters);
             // The atom was filtered on having a JSON generator, so the cast result is expected to
             // be non-null here.
-            JSONGeneratorData jsonData = data.Generators.Get(ExtensionHelper.Extensions["JSON"]) as JSONGeneratorData;
+            JSONGeneratorData jsonData = data.Generators.Get(Helper.ExtensionHelper.Extensions["JSON"]) as JSONGeneratorData;
             string method = jsonData.RequestMethod.ToString().ToUpper();
             // When there are no client parameters this becomes the literal '' placed in the body;
             // GetJSDLRequestParameters still declares pJr in that case.
@@ -119,7 +117,7 @@ namespace MS.Services.DefinitionGenerators
                 for (int i = 0; i < c; i++)
                 {
                     ParameterData p = parameters.Get(i);
-                    if (p.Direction == ParameterDirection.In && p.MapTo.Type == ParameterMapToType.None)
+                    if (p.Direction == ParameterDirection.Input && p.MapTo.Type == ParameterMapToType.Empty)
                     {
                         list.Add(p.Name);
                     }
@@ -142,7 +140,7 @@ namespace MS.Services.DefinitionGenerators
                 for (int i = 0; i < c; i++)
                 {
                     ParameterData p = parameters.Get(i);
-                    if (p.Direction == ParameterDirection.In && p.MapTo.Type == ParameterMapToType.None)
+                    if (p.Direction == ParameterDirection.Input && p.MapTo.Type == ParameterMapToType.Empty)
                     {
                         string name = p.Name;
                         if (!p.IsNullable)
@@ -187,7 +185,7 @@ namespace MS.Services.DefinitionGenerators
                 for (int i = 0; i < c; i++)
                 {
                     ParameterData p = parameters.Get(i);
-                    if (p.Direction == ParameterDirection.In && p.MapTo.Type == ParameterMapToType.None)
+                    if (p.Direction == ParameterDirection.Input && p.MapTo.Type == ParameterMapToType.Empty)
                     {
                         string name = p.Name;
                         if (!p.IsNullable)
@@ -310,7 +308,7 @@ namespace MS.Services.DefinitionGenerators
             {
                 foreach (ParameterData p in parameters)
                 {
-                    if (p.Direction != ParameterDirection.In)
+                    if (p.Direction != ParameterDirection.Input)
                     {
                         list.Add(p.Name);
                     }

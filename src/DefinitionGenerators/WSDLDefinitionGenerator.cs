@@ -1,14 +1,12 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 using MS.Services.Configuration;
-using MS.Services.Logging;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using System.IO;
 using System.Xml;
 using System.Web;
 using System.Web.Caching;
 using System.Collections.Specialized;
-using MS.Services.Cache;
 using SR = MS.Services.Properties.Resources;
 
 namespace MS.Services.DefinitionGenerators
@@ -127,7 +125,7 @@ namespace MS.Services.DefinitionGenerators
 
                     // Parameters mapped to anything other than a plain parameter are not exposed
                     // in the WSDL. A null mapping counts as a plain parameter.
-                    if ((parameter.MapTo == null) || (parameter.MapTo.Type == MapToType.Parameter))
+                    if ((parameter.MapTo == null) || (parameter.MapTo.Type == ParameterMapToType.Empty))
                     {
                         writer.WriteStartElement("s:element");
                         writer.WriteAttributeString("minOccurs", "1");
@@ -163,7 +161,7 @@ namespace MS.Services.DefinitionGenerators
                     if (!(parameter.Direction == ParameterDirection.Output || parameter.Direction == ParameterDirection.InputOutput || parameter.Direction == ParameterDirection.Return))
                         continue;
 
-                    if ((parameter.MapTo == null) || (parameter.MapTo.Type == MapToType.Parameter))
+                    if ((parameter.MapTo == null) || (parameter.MapTo.Type == ParameterMapToType.Empty))
                     {
                         writer.WriteStartElement("s:element");
                         writer.WriteAttributeString("minOccurs", "1");
@@ -196,7 +194,7 @@ namespace MS.Services.DefinitionGenerators
 
                         // A typed DataSet carries its schema inline, so a schema ref comes before
                         // the any element. Other kinds use mixed content with any.
-                        if (dataSetType == WebServiceDataSetType.TypedDataSet)
+                        if (dataSetType == WebServiceDataSetType.DiffGram)
                         {
                             writer.WriteStartElement("s:sequence");
                             writer.WriteStartElement("s:element");

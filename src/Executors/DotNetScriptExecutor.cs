@@ -4,7 +4,6 @@ using System;
 using System.Reflection;
 
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
-using Microsoft.Practices.EnterpriseLibrary.Common.Instrumentation;
 using Microsoft.Practices.EnterpriseLibrary.Caching;
 
 using MS.Services.Configuration.Executors;

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using Microsoft.JScript.Vsa;
 using Microsoft.Practices.EnterpriseLibrary.Caching;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
-using MS.Services.CodeDom;
 using MS.Services.Configuration;
 using API = IronPython.Hosting;
 using Micro = Microsoft.JScript.Vsa;

@@ -42,7 +42,7 @@ namespace MS.Services.Executors
 				xmlFilePath = Helper.ParseParameters(context, this.XMLName);
 
 				if (!IsWithinTemplateFolder(this.XMLName, xmlFilePath))
-					throw new XMLExecutorException(xmlFilePath, "XML path is outside its folder.");
+					throw new XMLExecutorException(xmlFilePath, "XML path is outside its folder.", null);
 			}
 			else
 			{
@@ -50,7 +50,7 @@ namespace MS.Services.Executors
 			}
 
 			if (!File.Exists(xmlFilePath))
-				throw new XMLExecutorException(xmlFilePath, "XML does not exist.");
+				throw new XMLExecutorException(xmlFilePath, "XML does not exist.", null);
 
 			try
 			{

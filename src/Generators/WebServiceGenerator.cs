@@ -96,7 +96,7 @@ namespace MS.Services.Generators
                 // Re-map the namespace
                 dataSet.Namespace = Service.TargetNamespace; 
                 // output dataset as XML
-                if( dataSetType == WebServiceDataSetType.Diffgram )
+                if( dataSetType == WebServiceDataSetType.DiffGram )
                 {
                     dataSet.WriteXmlSchema( writer );
                     dataSet.WriteXml( writer, XmlWriteMode.DiffGram );

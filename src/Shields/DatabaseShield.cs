@@ -80,7 +80,7 @@ namespace MS.Services.Shields
 			sqlParam.SqlDbType = SqlDbType.Int;
 			sqlParam.Size = 4;
 			sqlParam.Precision = 10;
-			sqlParam.Direction = ParameterDirection.ReturnValue;
+			sqlParam.Direction = System.Data.ParameterDirection.ReturnValue;
 
 			cmd.Parameters.Add(sqlParam);
 			return cmd;

@@ -62,7 +62,7 @@ namespace MS.Services.Validators
             dpRV.SqlDbType = SqlDbType.Int;
             dpRV.Size = 4;
             dpRV.Precision = 10;
-            dpRV.Direction = ParameterDirection.ReturnValue;
+            dpRV.Direction = System.Data.ParameterDirection.ReturnValue;
             dc.Parameters.Add(dpRV);
 
             return dc;

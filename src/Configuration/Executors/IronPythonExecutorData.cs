@@ -2,7 +2,6 @@ using System.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using MS.Services.Security.Cryptography;
 using Microsoft.Practices.ObjectBuilder2;
 
 namespace MS.Services.Configuration.Executors

@@ -1,6 +1,7 @@
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder;
 using MS.Services.Executors;
+using System.Configuration;
 
 namespace MS.Services.Configuration.Executors
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
-using MS.Services.Security.Cryptography;
 
 namespace MS.Services.Configuration.Shields
 {

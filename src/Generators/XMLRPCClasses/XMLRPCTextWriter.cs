@@ -59,7 +59,7 @@ namespace MS.Services.Generators.XMLRPCClasses {
       /// </summary>
       public void WriteStartDocument(bool indent, XMLRPCIntType intType) {
          writer.Formatting = indent? Formatting.Indented : Formatting.None;
-         intTypeString = (intType == XMLRPCIntType.normal)? "int" : "i4";
+         intTypeString = (intType == XMLRPCIntType.Int)? "int" : "i4";
          writer.WriteStartDocument();
       }
 

@@ -1,0 +1,53 @@
+#!/bin/bash
+# Builds MS.Services into web/bin and serves web/ at http://127.0.0.1:${PORT:-8080}/
+# through Mono's fastcgi-mono-server4 behind nginx. Pids, logs and data go under run/.
+set -e
+cd "$(dirname "$0")"
+ROOT=$PWD
+RUN=$ROOT/run
+PORT=${PORT:-8080}
+FCGI_PORT=${FCGI_PORT:-9081}
+export MONO_IOMAP=all
+
+dotnet build src/MS.Services.csproj -nologo -v q -clp:ErrorsOnly
+./stop.sh >/dev/null 2>&1 || true
+mkdir -p "$RUN/nginx/tmp"
+
+cat > "$RUN/nginx/nginx.conf" <<CONF
+daemon off;
+worker_processes 1;
+pid $RUN/nginx/nginx.pid;
+error_log $RUN/nginx/error.log;
+events { worker_connections 64; }
+http {
+  access_log $RUN/nginx/access.log;
+  client_body_temp_path $RUN/nginx/tmp/body;
+  fastcgi_temp_path $RUN/nginx/tmp/fastcgi;
+  proxy_temp_path $RUN/nginx/tmp/proxy;
+  uwsgi_temp_path $RUN/nginx/tmp/uwsgi;
+  scgi_temp_path $RUN/nginx/tmp/scgi;
+  server {
+    listen 127.0.0.1:$PORT;
+    root $ROOT/web;
+    location / {
+      fastcgi_pass 127.0.0.1:$FCGI_PORT;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param PATH_INFO "";
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+    }
+  }
+}
+CONF
+
+(cd web && exec fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:$FCGI_PORT \
+    > "$RUN/fastcgi.log" 2>&1) &
+echo $! > "$RUN/fastcgi.pid"
+nginx -c "$RUN/nginx/nginx.conf" > "$RUN/nginx/stdout.log" 2>&1 &
+echo $! > "$RUN/nginx.pid"
+
+for i in $(seq 1 60); do
+  code=$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$PORT/")
+  if [ "$code" != 000 ] && [ "$code" != 502 ]; then break; fi
+  sleep 1
+done
+echo "serving http://127.0.0.1:$PORT/ (stop with ./stop.sh)"
