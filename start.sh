@@ -9,9 +9,26 @@ PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9081}
 export MONO_IOMAP=all
 
+DB_PORT=${DB_PORT:-3307}
+
 dotnet build src/MS.Services.csproj -nologo -v q -clp:ErrorsOnly
 ./stop.sh >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx/tmp"
+
+# MariaDB with the demo database (web/data/schema.sql), on 127.0.0.1:$DB_PORT.
+if [ ! -d "$RUN/mariadb/data/mysql" ]; then
+  mkdir -p "$RUN/mariadb"
+  mariadb-install-db --user=root --datadir="$RUN/mariadb/data" --auth-root-authentication-method=normal \
+      --skip-test-db > "$RUN/mariadb/install.log" 2>&1
+fi
+mariadbd --no-defaults --user=root --datadir="$RUN/mariadb/data" --bind-address=127.0.0.1 --port=$DB_PORT \
+    --socket="$RUN/mariadb/mariadb.sock" --pid-file="$RUN/mariadb/mariadb.pid" > "$RUN/mariadb/server.log" 2>&1 &
+echo $! > "$RUN/mariadb.pid"
+for i in $(seq 1 60); do
+  mariadb-admin --no-defaults --socket="$RUN/mariadb/mariadb.sock" -uroot ping >/dev/null 2>&1 && break
+  sleep 1
+done
+mariadb --no-defaults --socket="$RUN/mariadb/mariadb.sock" -uroot < web/data/schema.sql
 
 cat > "$RUN/nginx/nginx.conf" <<CONF
 daemon off;

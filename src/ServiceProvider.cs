@@ -339,9 +339,11 @@ namespace MS.Services
 					string val = context.Parameters.ParameterCollection.Get (i);
 					// Positional values are matched, in order, to atom parameters that are inputs
 					// and not mapped to a cookie, header, credential or static value.
+					if (j >= atom.Parameters.Count)
+					{
+						break;
+					}
 					ParameterData param = atom.Parameters.Get (j);
-					// Assumes the atom has at least one parameter; Get(0) on an empty list is
-					// reached before any bounds check.
 					while (param.Direction == ParameterDirection.Return ||
 					       param.MapTo.Type != ParameterMapToType.Empty ||
 					       param.Direction == ParameterDirection.Output)
@@ -364,6 +366,7 @@ namespace MS.Services
 					}
 					// add with the right name
 					aux.Add (param.Name, val);
+					j++;
 				}
 
 				// and exchange collections

@@ -10,7 +10,7 @@ namespace Tests
 		[Fact]
 		public void XmlExecutorAnswersAsJsonWithTheQueryFillingTheXPath()
 		{
-			string json = Host.Get("Demo.Products.json?category=fruit");
+			string json = Host.Get("Demo.ProductsXml.json?category=fruit");
 			Assert.StartsWith("{\"DataSet\":{\"Tables\":[{\"Fields\":[\"XML\"]", json);
 			Assert.Contains("Apple", json);
 			Assert.Contains("Pear", json);
@@ -21,8 +21,8 @@ namespace Tests
 		[Fact]
 		public void XmlExecutorAnswersAsRestXml()
 		{
-			XElement result = XElement.Parse(Host.Get("Demo.Products.rest?category=bread"));
-			Assert.Equal("Products", (string)result.Attribute("Atom"));
+			XElement result = XElement.Parse(Host.Get("Demo.ProductsXml.rest?category=bread"));
+			Assert.Equal("ProductsXml", (string)result.Attribute("Atom"));
 			string row = (string)result.Element("DataSet").Element("Table").Element("Rows").Element("Row").Attribute("XML");
 			Assert.Contains("<Name>Baguette</Name>", row);
 			Assert.DoesNotContain("Apple", row);

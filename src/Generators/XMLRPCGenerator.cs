@@ -173,7 +173,7 @@ namespace MS.Services.Generators
 					parameter.Direction == ParameterDirection.Return)
 					sendBackParameters.Add(parameter.Name, executionParameters[parameter.Name]);
 			}
-			writer.WriteMember("Parameters", executionParameters );
+			writer.WriteMember("Parameters", sendBackParameters );
 		}
 		public override void WriteTicket(string ticket)
 		{

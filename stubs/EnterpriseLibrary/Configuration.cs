@@ -163,10 +163,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Common.Configuration
 				string typeName = reader.GetAttribute("type");
 				if (string.IsNullOrEmpty(typeName))
 					throw new ConfigurationErrorsException("The element has no type attribute.", reader);
+				// A type that cannot be loaded yet names no configuration class either; it fails when it is used.
 				Type type = Type.GetType(typeName, false);
-				if (type == null)
-					throw new ConfigurationErrorsException("The type '" + typeName + "' cannot be loaded.", reader);
-				object[] attributes = type.GetCustomAttributes(typeof(ConfigurationElementTypeAttribute), true);
+				object[] attributes = type == null ? new object[0] : type.GetCustomAttributes(typeof(ConfigurationElementTypeAttribute), true);
 				nextElementType = attributes.Length > 0 ? ((ConfigurationElementTypeAttribute)attributes[0]).ConfigurationType : typeof(TCustomElementData);
 			}
 			try
