@@ -12,6 +12,7 @@ export MONO_IOMAP=all
 DB_PORT=${DB_PORT:-3307}
 
 dotnet build src/MS.Services.csproj -nologo -v q -clp:ErrorsOnly
+dotnet build stubs/SignIn/SignIn.csproj -nologo -v q -clp:ErrorsOnly
 ./stop.sh >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx/tmp"
 

@@ -43,6 +43,7 @@ namespace Tests
 			Assert.Contains("var url : String = 'http://127.0.0.1:8080/';", proxy);
 			Assert.Contains("public function Echo(asyncResult : Function, first : String, second : String, asyncState : Object = null) : void {", proxy);
 			Assert.Contains("if(category.length>20){asyncResult( {'Errors':['SIZ category']});return;}", proxy);
+			Assert.Contains("public function Login(Name : String, Password : String) : void {", proxy);
 		}
 
 		[Fact]

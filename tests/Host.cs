@@ -33,6 +33,20 @@ namespace Tests
 			return Text(Send(HttpMethod.Get, path, null, null, headers));
 		}
 
+		/// <summary>
+		/// The value of the named cookie that the answer sets, or null.
+		/// </summary>
+		public static string Cookie(HttpResponseMessage response, string name)
+		{
+			System.Collections.Generic.IEnumerable<string> cookies;
+			if (!response.Headers.TryGetValues("Set-Cookie", out cookies))
+				return null;
+			foreach (string cookie in cookies)
+				if (cookie.StartsWith(name + "="))
+					return cookie.Substring(name.Length + 1, cookie.IndexOf(';') - name.Length - 1);
+			return null;
+		}
+
 		public static string Text(HttpResponseMessage response)
 		{
 			return response.Content.ReadAsStringAsync().Result.TrimStart('\uFEFF');

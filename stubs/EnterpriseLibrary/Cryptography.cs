@@ -35,7 +35,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Security.Cryptography
 	public static class Cryptographer
 	{
 		/// <summary>
-		/// Returns base64 of a random IV followed by the AES-CBC cipher text of the UTF-8 plain text.
+		/// Returns base64 of a random IV followed by the AES-CBC cipher text of the UTF-8 plain text,
+		/// without its '=' padding: ASP.NET reads a cookie value holding '=' as subkeys.
 		/// </summary>
 		public static string EncryptSymmetric(string symmetricInstance, string plaintext)
 		{
@@ -49,13 +50,13 @@ namespace Microsoft.Practices.EnterpriseLibrary.Security.Cryptography
 					byte[] data = Encoding.UTF8.GetBytes(plaintext);
 					crypto.Write(data, 0, data.Length);
 				}
-				return Convert.ToBase64String(output.ToArray());
+				return Convert.ToBase64String(output.ToArray()).TrimEnd('=');
 			}
 		}
 
 		public static string DecryptSymmetric(string symmetricInstance, string ciphertextBase64)
 		{
-			byte[] data = Convert.FromBase64String(ciphertextBase64);
+			byte[] data = Convert.FromBase64String(ciphertextBase64.PadRight(ciphertextBase64.Length + (4 - ciphertextBase64.Length % 4) % 4, '='));
 			using (Aes aes = CreateAes(symmetricInstance))
 			{
 				byte[] iv = new byte[aes.BlockSize / 8];
