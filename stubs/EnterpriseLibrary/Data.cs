@@ -112,7 +112,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 			foreach (DbParameter parameter in command.Parameters)
 			{
 				DbParameter copy = own.CreateParameter();
-				copy.ParameterName = parameter.ParameterName;
+				// A SQL Server routine's "@@Parameter1" is the routine's own "Parameter1" here.
+				copy.ParameterName = command.CommandType == CommandType.StoredProcedure ? parameter.ParameterName.TrimStart('@') : parameter.ParameterName;
 				copy.DbType = parameter.DbType;
 				copy.Direction = parameter.Direction;
 				copy.Size = parameter.Size;

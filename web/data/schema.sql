@@ -35,4 +35,14 @@ CREATE PROCEDURE CategoryOpen(IN category VARCHAR(20))
 BEGIN
   SELECT IF(EXISTS(SELECT 1 FROM closed_categories c WHERE c.category = category), 0, 1);
 END //
+DROP FUNCTION IF EXISTS CategoryClosed //
+CREATE FUNCTION CategoryClosed(Parameter1 VARCHAR(20)) RETURNS INT
+BEGIN
+  RETURN IF(EXISTS(SELECT 1 FROM closed_categories WHERE category = Parameter1), 1, 0);
+END //
+DROP PROCEDURE IF EXISTS ProductExists //
+CREATE PROCEDURE ProductExists(IN product VARCHAR(50))
+BEGIN
+  SELECT IF(EXISTS(SELECT 1 FROM products p WHERE p.name = product), 1, 0);
+END //
 DELIMITER ;
