@@ -8,6 +8,8 @@ RUN=$ROOT/run
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9081}
 export MONO_IOMAP=all
+# Mono's VBCodeProvider runs vbnc from PATH: stubs/VisualBasic/vbnc hands on to the SDK's vbc.
+export PATH="$ROOT/stubs/VisualBasic:$PATH"
 
 DB_PORT=${DB_PORT:-3307}
 

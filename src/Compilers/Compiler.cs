@@ -50,13 +50,13 @@ namespace MS.Services.Compilers
 
 			// retrieve full path of the assembly running
 			Assembly curr = data.GetType().Assembly;
-			string currLocation = curr.CodeBase.Substring(8);
+			string currLocation = new Uri(curr.CodeBase).LocalPath.Replace('\\', '/');
 			int slash = currLocation.LastIndexOf("/");
 			// With no slash in the path, the whole location is used as the directory.
 			string currDir = slash > 0 ? currLocation.Substring(0, slash) : currLocation;
 
 			// Add an assembly reference.
-			cp.ReferencedAssemblies.Add("system.dll");
+			cp.ReferencedAssemblies.Add("System.dll");
 			cp.ReferencedAssemblies.Add("System.Configuration.dll");
 			// The running assembly is referenced so scripts can see the types of this library,
 			// such as the script interfaces.
@@ -130,14 +130,14 @@ namespace MS.Services.Compilers
 				CompilerParameters cp = new CompilerParameters();
 				// retrieve full path of the assembly running
 				Assembly curr = data.GetType().Assembly;
-				string currLocation = curr.CodeBase.Substring(8);
+				string currLocation = new Uri(curr.CodeBase).LocalPath.Replace('\\', '/');
 				int slash = currLocation.LastIndexOf("/");
 				string currDir = slash > 0 ? currLocation.Substring(0, slash) : currLocation;
 
 				// Unlike Compile, warnings are made errors here, so a check can reject code that
 				// Compile would accept.
 				cp.TreatWarningsAsErrors = true;
-				cp.ReferencedAssemblies.Add("system.dll");
+				cp.ReferencedAssemblies.Add("System.dll");
 
 				// Add an assembly reference.
 				cp.ReferencedAssemblies.Add("System.Configuration.dll");

@@ -1,12 +1,10 @@
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using Microsoft.JScript.Vsa;
 using Microsoft.Practices.EnterpriseLibrary.Caching;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using MS.Services.Configuration;
 using API = IronPython.Hosting;
-using Micro = Microsoft.JScript.Vsa;
 using MS.Services.Configuration.Executors;
 
 namespace MS.Services.Executors
