@@ -33,6 +33,8 @@ namespace Tests
 			Assert.Contains("\"EchoAsync\":function(first,second, asyncResult){", proxy);
 			Assert.Contains("\"/Demo.Catalog.json\",\"POST\"", proxy);
 			Assert.DoesNotContain("\"Exception\"", proxy);
+			Assert.Contains("\"Checked\":function(n,code,color,shade,product){if(n>'10') return {'Errors':['MAX n']};if(n<'1') return {'Errors':['MIN n']};"
+				+ "if(!(new RegExp('^[A-Z]{3}$','g')).test(code)) return {'Errors':['REG code']};", proxy);
 		}
 
 		[Fact]
@@ -55,6 +57,9 @@ namespace Tests
 			string atom = Host.Get("Demo.dl?LANG=HELP&ATOM=Products");
 			Assert.Contains("<title>Help for: Demo.Products</title>", atom);
 			Assert.Contains("Products of a category, from the GetProducts procedure", atom);
+			string validators = Host.Get("Demo.dl?LANG=HELP&ATOM=Checked");
+			Assert.Contains("<b>Name: </b>range -&gt; &nbsp;&nbsp;<b>Minimum value:</b> 1&nbsp;&nbsp;<b>Maximum value:</b> 10", validators);
+			Assert.Contains("<b>Name: </b>catalog -&gt; XML Validator.", validators);
 		}
 
 		[Fact]

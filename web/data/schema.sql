@@ -45,4 +45,10 @@ CREATE PROCEDURE ProductExists(IN product VARCHAR(50))
 BEGIN
   SELECT IF(EXISTS(SELECT 1 FROM products p WHERE p.name = product), 1, 0);
 END //
+DROP PROCEDURE IF EXISTS Greet //
+CREATE PROCEDURE Greet(IN who VARCHAR(20), OUT greeting VARCHAR(40), OUT letters INT)
+BEGIN
+  SET greeting = CONCAT('Hello ', who);
+  SET letters = CHAR_LENGTH(who);
+END //
 DELIMITER ;
