@@ -10,6 +10,7 @@ FCGI_PORT=${FCGI_PORT:-9081}
 export MONO_IOMAP=all
 # Mono's VBCodeProvider runs vbnc from PATH: stubs/VisualBasic/vbnc hands on to the SDK's vbc.
 export PATH="$ROOT/stubs/VisualBasic:$PATH"
+export MONO_MESSAGING_PROVIDER=Mono.Messaging.RabbitMQ.RabbitMQMessagingProvider,Mono.Messaging.RabbitMQ
 
 DB_PORT=${DB_PORT:-3307}
 
@@ -32,6 +33,22 @@ for i in $(seq 1 60); do
   sleep 1
 done
 mariadb --no-defaults --socket="$RUN/mariadb/mariadb.sock" -uroot < web/data/schema.sql
+
+# RabbitMQ on 127.0.0.1:5672, under which Mono's System.Messaging keeps the MSMQ executor's queues.
+mkdir -p "$RUN/rabbitmq"
+echo '[].' > "$RUN/rabbitmq/enabled_plugins"
+rabbit_env() {
+  env HOME="$RUN/rabbitmq" RABBITMQ_NODENAME=rabbit@localhost RABBITMQ_NODE_IP_ADDRESS=127.0.0.1 \
+      ERL_EPMD_ADDRESS=127.0.0.1 RABBITMQ_MNESIA_BASE="$RUN/rabbitmq/mnesia" RABBITMQ_LOG_BASE="$RUN/rabbitmq/log" \
+      RABBITMQ_ENABLED_PLUGINS_FILE="$RUN/rabbitmq/enabled_plugins" \
+      RABBITMQ_SERVER_ADDITIONAL_ERL_ARGS="-kernel inet_dist_use_interface {127,0,0,1}" "$@"
+}
+rabbit_env /usr/lib/rabbitmq/bin/rabbitmq-server > "$RUN/rabbitmq/server.log" 2>&1 &
+echo $! > "$RUN/rabbitmq.pid"
+for i in $(seq 1 60); do
+  rabbit_env /usr/lib/rabbitmq/bin/rabbitmqctl -q status >/dev/null 2>&1 && break
+  sleep 1
+done
 
 cat > "$RUN/nginx/nginx.conf" <<CONF
 daemon off;

@@ -3,6 +3,7 @@
 # and ends with a line "N passed, N failed"; exits non-zero on any failure.
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+export MONO_MESSAGING_PROVIDER=Mono.Messaging.RabbitMQ.RabbitMQMessagingProvider,Mono.Messaging.RabbitMQ
 dotnet build tests/Plugins/Plugins.csproj -nologo -v q -clp:ErrorsOnly || exit 1
 ./start.sh || exit 1
 trap ./stop.sh EXIT
