@@ -5,6 +5,7 @@ RUN=$PWD/run
 if [ -f run/rabbitmq.pid ]; then
   env HOME="$RUN/rabbitmq" RABBITMQ_NODENAME=rabbit@localhost ERL_EPMD_ADDRESS=127.0.0.1 \
       /usr/lib/rabbitmq/bin/rabbitmqctl -q stop >/dev/null 2>&1
+  ERL_EPMD_ADDRESS=127.0.0.1 epmd -kill >/dev/null 2>&1
 fi
 for f in run/nginx.pid run/fastcgi.pid run/mariadb.pid run/rabbitmq.pid; do
   if [ -f "$f" ]; then
