@@ -5,7 +5,6 @@ RUN=$PWD/run
 if [ -f run/rabbitmq.pid ]; then
   env HOME="$RUN/rabbitmq" RABBITMQ_NODENAME=rabbit@localhost ERL_EPMD_ADDRESS=127.0.0.1 \
       /usr/lib/rabbitmq/bin/rabbitmqctl -q stop >/dev/null 2>&1
-  ERL_EPMD_ADDRESS=127.0.0.1 epmd -kill >/dev/null 2>&1
 fi
 for f in run/nginx.pid run/fastcgi.pid run/mariadb.pid run/rabbitmq.pid; do
   if [ -f "$f" ]; then
@@ -15,4 +14,6 @@ for f in run/nginx.pid run/fastcgi.pid run/mariadb.pid run/rabbitmq.pid; do
     rm -f "$f"
   fi
 done
+# The Erlang port mapper that RabbitMQ started, once no node is left.
+pgrep -x epmd >/dev/null && ERL_EPMD_ADDRESS=127.0.0.1 epmd -kill >/dev/null 2>&1
 exit 0
