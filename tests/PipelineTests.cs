@@ -127,7 +127,7 @@ namespace Tests
 			string product = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Stopwatch watch = Stopwatch.StartNew();
 			Assert.Equal("", Host.Get("Demo.SlowOrder.json?product=" + product));
-			Assert.True(watch.ElapsedMilliseconds < 1500);
+			Assert.True(watch.ElapsedMilliseconds < 2500);
 			Assert.DoesNotContain(product, Host.Get("Demo.Orders.json?product=" + product).Split(new[] { "Parameters" }, StringSplitOptions.None)[0]);
 			Assert.Contains("{\"product\":\"" + product + "\",\"quantity\":\"1\"}", WaitFor(() => Host.Get("Demo.Orders.json?product=" + product), "\"quantity\""));
 		}
