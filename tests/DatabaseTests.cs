@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -31,10 +29,7 @@ namespace Tests
 			int quantity = new Random().Next(1, 10);
 			Assert.Equal("", Host.Get("Demo.Order.json?product=" + product + "&quantity=" + quantity));
 			string expected = "{\"product\":\"" + product + "\",\"quantity\":\"" + quantity + "\"}";
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!Host.Get("Demo.Orders.json?product=" + product).Contains(expected) && watch.ElapsedMilliseconds < 10000)
-				Thread.Sleep(200);
-			Assert.Contains(expected, Host.Get("Demo.Orders.json?product=" + product));
+			Assert.Contains(expected, Host.WaitFor(() => Host.Get("Demo.Orders.json?product=" + product), expected));
 		}
 
 		[Fact]

@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 
 namespace Tests
 {
@@ -45,6 +48,30 @@ namespace Tests
 				if (cookie.StartsWith(name + "="))
 					return cookie.Substring(name.Length + 1, cookie.IndexOf(';') - name.Length - 1);
 			return null;
+		}
+
+		/// <summary>
+		/// What read gives once it holds expected, or after 10 seconds the last reading: for work the host does in the background.
+		/// </summary>
+		public static string WaitFor(Func<string> read, string expected)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			string text = read();
+			while (!text.Contains(expected) && watch.ElapsedMilliseconds < 10000)
+			{
+				Thread.Sleep(200);
+				text = read();
+			}
+			return text;
+		}
+
+		/// <summary>
+		/// The host's log, run/requests.log with its lines ending in "\n", once it holds expected.
+		/// </summary>
+		public static string Log(string expected)
+		{
+			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../run/requests.log");
+			return WaitFor(() => File.Exists(path) ? File.ReadAllText(path).Replace("\r\n", "\n") : "", expected);
 		}
 
 		public static string Text(HttpResponseMessage response)

@@ -21,18 +21,6 @@ namespace Tests
 			return json.Substring(start, json.IndexOf('"', start) - start);
 		}
 
-		static string WaitFor(Func<string> read, string expected)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			string text = read();
-			while (!text.Contains(expected) && watch.ElapsedMilliseconds < 10000)
-			{
-				Thread.Sleep(200);
-				text = read();
-			}
-			return text;
-		}
-
 		[Fact]
 		public void ParametersComeFromQueryFormCookieHeaderAndStaticValueWithTheirRules()
 		{
@@ -112,12 +100,10 @@ namespace Tests
 			string who = "L" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Host.Get("Demo.Greet.json?who=" + who);
 			Host.Get("Demo.Checked.json?n=99&code=" + who);
-			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../run/requests.log");
-			Func<string> log = () => File.Exists(path) ? File.ReadAllText(path).Replace("\r\n", "\n") : "";
-			string text = WaitFor(log, "Value=\"" + who + "\" />\n  <Credential Name=\"machineid\" Value=\"********\" />");
+			string text = Host.Log("Value=\"" + who + "\" />\n  <Credential Name=\"machineid\" Value=\"********\" />");
 			Assert.Contains("<Title>Greet.Demo.JSON</Title>", text);
 			Assert.Contains("<Parameter Name=\"who\" Value=\"" + who + "\" />\n  <Credential Name=\"machineid\" Value=\"********\" />", text);
-			text = WaitFor(log, "<Parameter Name=\"code\" Value=\"" + who + "\" />");
+			text = Host.Log("<Parameter Name=\"code\" Value=\"" + who + "\" />");
 			Assert.Contains("<Exception Name=\"Message\" Value=\"The parameter 'n' is not valid: The value '99' is bigger than 10.\" />", text);
 		}
 
@@ -129,7 +115,7 @@ namespace Tests
 			Assert.Equal("", Host.Get("Demo.SlowOrder.json?product=" + product));
 			Assert.True(watch.ElapsedMilliseconds < 2500);
 			Assert.DoesNotContain(product, Host.Get("Demo.Orders.json?product=" + product).Split(new[] { "Parameters" }, StringSplitOptions.None)[0]);
-			Assert.Contains("{\"product\":\"" + product + "\",\"quantity\":\"1\"}", WaitFor(() => Host.Get("Demo.Orders.json?product=" + product), "\"quantity\""));
+			Assert.Contains("{\"product\":\"" + product + "\",\"quantity\":\"1\"}", Host.WaitFor(() => Host.Get("Demo.Orders.json?product=" + product), "\"quantity\""));
 		}
 	}
 

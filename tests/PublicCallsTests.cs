@@ -50,10 +50,7 @@ namespace Tests
 		{
 			string who = "R" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Host.Get("Demo.Greet.json?who=" + who);
-			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../run/requests.log");
-			string entry = null;
-			for (int i = 0; i < 50 && entry == null; i++, System.Threading.Thread.Sleep(200))
-				entry = Regex.Split(File.ReadAllText(path), "(?=<\\?xml )").FirstOrDefault(e => e.Contains("Value=\"" + who + "\""));
+			string entry = Regex.Split(Host.Log("Value=\"" + who + "\""), "(?=<\\?xml )").FirstOrDefault(e => e.Contains("Value=\"" + who + "\""));
 			Assert.NotNull(entry);
 			Assert.Equal("{\"DataSet\":{\"Tables\":[]},\"Parameters\":{\"greeting\":\"Hello " + who + "\",\"who\":\"" + who + "\",\"letters\":\"9\"},\"ObjectName\":\"result\"}",
 				Run(new ExecutionContext(entry.Trim(), null)));

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Messaging;
-using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -63,10 +61,7 @@ namespace Tests
 		{
 			string item = "n" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"Exception has been thrown by the target of an invocation.\"]}", Host.Get("Demo.EnqueueNowhere.json?qty=1&item=" + item));
-			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../run/requests.log");
-			string log = "";
-			for (int i = 0; i < 50 && !log.Contains("Value=\"" + item + "\""); i++, Thread.Sleep(200))
-				log = File.ReadAllText(path);
+			string log = Host.Log("Value=\"" + item + "\"");
 			string entry = log.Substring(log.IndexOf("Value=\"" + item + "\""));
 			Assert.Contains("<Exception Name=\"InnerMessage1\" Value=\"The formatName of the MSMQ executor 'queue' is empty.\" />", entry);
 		}
