@@ -16,6 +16,7 @@ DB_PORT=${DB_PORT:-3307}
 
 dotnet build src/MS.Services.csproj -nologo -v q -clp:ErrorsOnly
 dotnet build stubs/SignIn/SignIn.csproj -nologo -v q -clp:ErrorsOnly
+dotnet build tests/Plugins/Plugins.csproj -nologo -v q -clp:ErrorsOnly
 ./stop.sh >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx/tmp"
 

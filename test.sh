@@ -4,7 +4,6 @@
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 export MONO_MESSAGING_PROVIDER=Mono.Messaging.RabbitMQ.RabbitMQMessagingProvider,Mono.Messaging.RabbitMQ
-dotnet build tests/Plugins/Plugins.csproj -nologo -v q -clp:ErrorsOnly || exit 1
 ./start.sh || exit 1
 trap ./stop.sh EXIT
 dotnet build tests/Tests.csproj -nologo -v q -clp:ErrorsOnly -o tests/bin/out || exit 1

@@ -99,8 +99,10 @@ namespace Tests
 
 			XElement products = XmlRpcCall("Products", "bread");
 			Assert.Equal(new[] { "4", "5" }, products.Descendants("int").Select(i => i.Value));
-			XElement parameters = products.Descendants("member").Single(e => (string)e.Element("name") == "Parameters");
-			Assert.Equal(new[] { "Parameters", "total" }, parameters.Descendants("name").Select(n => n.Value));
+			XElement root = products.Element("params").Element("param").Element("value").Elements().Single();
+			Assert.Equal("struct", root.Name.LocalName);
+			Assert.Equal(new[] { "DataSet", "Parameters" }, root.Elements("member").Select(m => (string)m.Element("name")));
+			Assert.Equal(new[] { "Parameters", "total" }, root.Elements("member").Last().Descendants("name").Select(n => n.Value));
 			Assert.Equal(new[] { "4", "5" }, XmlRpcCall("Catalog", "bread").Descendants("i4").Select(i => i.Value));
 		}
 

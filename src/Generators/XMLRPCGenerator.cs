@@ -71,6 +71,8 @@ namespace MS.Services.Generators
 			if(writeResponseTag)
 			{
                 this.writer.WriteStartContent();				
+                // One root struct holds the DataSet and Parameters members.
+                this.writer.WriteStartStruct();
 			}
 		}
 
@@ -81,6 +83,7 @@ namespace MS.Services.Generators
 		{
 			if(writeResponseTag)
 			{
+                this.writer.WriteEndStruct();
                 this.writer.WriteEndContent();
 			}
 			this.writer.WriteEndDocument();
@@ -96,9 +99,8 @@ namespace MS.Services.Generators
             // only the header and footer content.
             if (Atom.ReturnDataSet)
             {
-                // The nesting is struct { DataSet: struct { Tables: array } }. Each WriteStart
-                // call below is matched by its WriteEnd in reverse order.
-                this.writer.WriteStartStruct();
+                // The member DataSet: struct { Tables: array } goes into the root struct of
+                // WriteHeader. Each WriteStart call below is matched by its WriteEnd in reverse order.
                 writer.WriteStartMember("DataSet");
                 writer.WriteStartValue();
                 writer.WriteStartStruct();
@@ -115,7 +117,6 @@ namespace MS.Services.Generators
                 writer.WriteEndStruct();
                 writer.WriteEndValue();
                 writer.WriteEndMember();
-                writer.WriteEndStruct();
             }
 
 		}
@@ -177,10 +178,13 @@ namespace MS.Services.Generators
 		}
 		public override void WriteTicket(string ticket)
 		{
-			// A ticket response is a complete document of its own, with the response tag included.
-			this.WriteHeader(true);
+			// A ticket response is a complete document of its own, with the response tag included
+			// and the ticket string as its value, not the root struct.
+			this.WriteHeader(false);
+			this.writer.WriteStartContent();
 			this.writer.WriteValue(ticket);
-			this.WriteFooter(true);
+			this.writer.WriteEndContent();
+			this.WriteFooter(false);
 		}
 		public override void WriteRaw(string text)
 		{
