@@ -107,13 +107,9 @@ namespace MS.Services
 
 	public class ShieldException : BriteZaException
 	{
-		/// <summary>
-		/// Message is run through string.Format with no arguments, so a literal brace in it throws
-		/// FormatException.
-		/// </summary>
 		public ShieldException (string message, Exception ex) :
 			base (200, Properties.Resources.ShieldExceptionStatusText, Properties.Resources.ShieldExceptionID,
-			      string.Format (message), ex)
+			      message, ex)
 		{
 		}
 	}

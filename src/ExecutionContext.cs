@@ -200,7 +200,7 @@ namespace MS.Services
 
           if(this.dl) 
 					{
-            this.iServiceProvider.GetDefinitionGenerator("HELP");
+            this.iServiceProvider.GetDefinitionGenerator("HELP").Write(this, this.parameters.ParameterCollection, null);
           } 
 					else 
 					{

@@ -30,7 +30,10 @@ namespace MS.Services
 		WSDL,
 		
 		[XmlEnum("JSDL")]
-		JSDL
+		JSDL,
+
+		[XmlEnum("DL")]
+		DL
 				
 	}
 }

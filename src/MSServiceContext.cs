@@ -685,6 +685,8 @@ namespace MS.Services
 		{
 			XmlTextReader reader = new XmlTextReader(httpContext.Request.InputStream);
 			reader.XmlResolver = null;
+			// A SOAP message carries no document type declaration, so one is refused.
+			reader.DtdProcessing = DtdProcessing.Prohibit;
 			string prefix = "";
 
 			try
@@ -733,7 +735,7 @@ namespace MS.Services
 		}
 
 		/// <summary>
-		/// Process an individual item. It unescapes the data
+		/// Process an individual item. The data comes already unescaped
 		/// </summary>
 		/// <param name="items">The NameValueCollection of parameters to fill</param>
 		/// <param name="coll">The origin NameValueCollection</param>
@@ -743,7 +745,7 @@ namespace MS.Services
 			{
 				items.Add(
 					coll.GetKey(x),
-					httpContext.Server.UrlDecode(coll.Get(x))
+					coll.Get(x)
 					);
 			}
 		}

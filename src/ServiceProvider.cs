@@ -228,7 +228,9 @@ namespace MS.Services
 		void ExecuteCachedSync (string key)
 		{
 			// A Response has already been cached under this name... then write it to the client and exit.
-			if (this.cacheManager.GetData (key) != null)
+			// It is read once, so an entry that expires meanwhile is run again instead.
+			byte[] cached = (byte[]) this.cacheManager.GetData (key);
+			if (cached != null)
 			{
 				// reset headers
 				if (this.atom.CachingData.ClientExpiration > 0)
@@ -241,8 +243,7 @@ namespace MS.Services
 				context.ContentType = generator.MimeType;
 				// Logged as cached so the log shows the operation did not run.
 				Log (context, true);
-				byte[] b = (byte[]) cacheManager.GetData (key);
-				context.BaseStream.Write (b, 0, b.Length);
+				context.BaseStream.Write (cached, 0, cached.Length);
 				context.BaseStream.Flush ();
 			}
 			// No Response cached let's do it
@@ -854,6 +855,7 @@ namespace MS.Services
 				AddMaskedValues (credentials, extraInfo);
 				FillDictionary ("Environment", context.Parameters.EnvironmentCollection, extraInfo);
 				FillDictionary ("Execution", context.Parameters.ExecutionCollection, extraInfo);
+				MaskCredentialValues (context.Parameters, extraInfo);
 				extraInfo.Add ("Service", context.ServiceName);
 				extraInfo.Add ("Atom", context.AtomName);
 				extraInfo.Add ("Extension", context.Extension);
@@ -885,6 +887,7 @@ namespace MS.Services
 				AddMaskedValues (credentials, extraInfo);
 				FillDictionary ("Environment", context.Parameters.EnvironmentCollection, extraInfo);
 				FillDictionary ("Execution", context.Parameters.ExecutionCollection, extraInfo);
+				MaskCredentialValues (context.Parameters, extraInfo);
 				extraInfo.Add ("Service", context.ServiceName);
 				extraInfo.Add ("Atom", context.AtomName);
 				extraInfo.Add ("Extension", context.Extension);
@@ -1001,6 +1004,22 @@ namespace MS.Services
 			foreach (string keyx in source.Keys)
 			{
 				ht.Add (keyx, "********");
+			}
+		}
+
+		/// <summary>
+		/// Execution parameters that hold a credential value, such as those mapped to a credential,
+		/// are logged with the same mask.
+		/// </summary>
+		static void MaskCredentialValues (IParameters parameters, IDictionary<string, object> ht)
+		{
+			foreach (DictionaryEntry entry in parameters.ExecutionCollection)
+			{
+				string val = entry.Value as string;
+				if (!string.IsNullOrEmpty (val) && parameters.CredentialCollection.ContainsValue (val))
+				{
+					ht["Execution." + entry.Key] = "********";
+				}
 			}
 		}
 		#endregion

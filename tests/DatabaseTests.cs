@@ -42,8 +42,8 @@ namespace Tests
 		[Fact]
 		public void SqlAndDatabaseShieldsStopWhatTheirQueryRefuses()
 		{
-			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"limit: Database Operation Failed On SQLShield! \"]}", Host.Get("Demo.Order.json?product=Rye&quantity=11"));
-			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"known: Database Operation Failed On DatabaseShield! \"]}", Host.Get("Demo.Order.json?product=Kiwi&quantity=1"));
+			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"The shield 'limit' stopped the atom 'Order'.\"]}", Host.Get("Demo.Order.json?product=Rye&quantity=11"));
+			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"The shield 'known' stopped the atom 'Order'.\"]}", Host.Get("Demo.Order.json?product=Kiwi&quantity=1"));
 			Assert.StartsWith("{\"DataSet\":{\"Tables\":[{\"Items\":[]}]}", Host.Get("Demo.Orders.json?product=Kiwi"));
 		}
 	}

@@ -1,6 +1,9 @@
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using MS.Services.Configuration;
+using MS.Services.Validators;
 using Xunit;
 
 namespace Tests
@@ -33,7 +36,7 @@ namespace Tests
 			Assert.Contains("\"EchoAsync\":function(first,second, asyncResult){", proxy);
 			Assert.Contains("\"/Demo.Catalog.json\",\"POST\"", proxy);
 			Assert.DoesNotContain("\"Exception\"", proxy);
-			Assert.Contains("\"Checked\":function(n,code,color,shade,product){if(n>'10') return {'Errors':['MAX n']};if(n<'1') return {'Errors':['MIN n']};"
+			Assert.Contains("\"Checked\":function(n,code,color,shade,product){if(n>10) return {'Errors':['MAX n']};if(n<1) return {'Errors':['MIN n']};"
 				+ "if(!(new RegExp('^[A-Z]{3}$','g')).test(code)) return {'Errors':['REG code']};", proxy);
 		}
 
@@ -44,7 +47,8 @@ namespace Tests
 			Assert.Contains("public class Proxy_Demo extends MSServiceBase", proxy);
 			Assert.Contains("var url : String = 'http://127.0.0.1:8080/';", proxy);
 			Assert.Contains("public function Echo(asyncResult : Function, first : String, second : String, asyncState : Object = null) : void {", proxy);
-			Assert.Contains("if(category.length>20){asyncResult( {'Errors':['SIZ category']});return;}", proxy);
+			Assert.Contains("if(category==null){asyncResult({'Errors':['NUL category']});return;}", proxy);
+			Assert.Contains("if(category!=null&&category.length>20){asyncResult( {'Errors':['SIZ category']});return;}", proxy);
 			Assert.Contains("public function Login(Name : String, Password : String) : void {", proxy);
 		}
 
@@ -54,12 +58,20 @@ namespace Tests
 			string service = Host.Get("Demo.dl?LANG=HELP");
 			Assert.Contains("<title>Help for: Demo</title>", service);
 			Assert.Contains("<a href=\"Demo.dl?LANG=WSDL\">WSDL</a>", service);
+			Assert.Contains("XSLT</a></b><font color=\"#000000\">: The service page: {service}, its atoms and their parameters (text/html)", service);
 			string atom = Host.Get("Demo.dl?LANG=HELP&ATOM=Products");
 			Assert.Contains("<title>Help for: Demo.Products</title>", atom);
 			Assert.Contains("Products of a category, from the GetProducts procedure", atom);
 			string validators = Host.Get("Demo.dl?LANG=HELP&ATOM=Checked");
 			Assert.Contains("<b>Name: </b>range -&gt; &nbsp;&nbsp;<b>Minimum value:</b> 1&nbsp;&nbsp;<b>Maximum value:</b> 10", validators);
 			Assert.Contains("<b>Name: </b>catalog -&gt; XML Validator.", validators);
+		}
+
+		[Fact]
+		public void ClientChecksKeepTheRegularExpressionAsConfigured()
+		{
+			var validator = new RegExpValidator(new RegExpValidatorData("digits") { RegExp = @"^\d+$", RegExpOptions = RegexOptions.None });
+			Assert.Equal(@"if(!(new RegExp('^\\d+$','g')).test(code)) return {'Errors':['REG code']};", validator.GetClientSyncCode(new ParameterData("code")));
 		}
 
 		[Fact]

@@ -1,7 +1,13 @@
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
+using System.Xml;
 using System.Xml.Linq;
+using MS.Services.Generators.JSONClasses;
+using MS.Services.Generators.XMLRPCClasses;
 using Xunit;
 
 namespace Tests
@@ -32,6 +38,31 @@ namespace Tests
 			Assert.Equal("{\"DataSet\":{\"Tables\":[{\"Fields\":[\"id\",\"name\",\"price\"],\"Records\":[[1,\"Apple\",\"1.20\"],[2,\"Pear\",\"0.90\"],[3,\"Plum\",\"2.50\"]]}]},\"Parameters\":{\"category\":\"fruit\",\"total\":\"3\"},\"ObjectName\":\"result\"}",
 				Host.Get("Demo.Products.json?category=fruit"));
 			Assert.StartsWith("{\"DataSet\":{\"Tables\":[{\"Items\":[{\"id\":\"4\",\"name\":\"Baguette\",\"price\":\"2.10\"},{\"id\":\"5\"", Host.Get("Demo.Catalog.json?category=bread"));
+			Assert.Contains("\"Records\":[[\"a\\u003eb\",\"none\"]]", Host.Get("Demo.Echo.json?first=a%3Eb"));
+		}
+
+		[Fact]
+		public void JsonNumbersAndBooleansAreJsonLiteralsInAnyCulture()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				var text = new StringWriter();
+				var json = new JSONTextWriter(text);
+				json.WriteStartDocument("", false);
+				json.WriteStartArray("a");
+				json.WriteValue(1.5);
+				json.WriteRawElement(JSONUtility.GetValue(true));
+				json.WriteEndArray();
+				json.WriteProperty("d", 2.5);
+				json.WriteEndDocument();
+				Assert.Equal("{\"a\":[1.5,true],\"d\":2.5}", text.ToString());
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
@@ -89,6 +120,10 @@ namespace Tests
 			XElement result = plain.Descendants(m + "CatalogResult").Single();
 			Assert.Equal("NewDataSet", result.Elements().Single().Name.LocalName);
 			Assert.Equal(3, result.Descendants(m + "Table").Count());
+
+			HttpResponseMessage declared = Host.Send(HttpMethod.Post, "Demo.ws", "<?xml version=\"1.0\"?><!DOCTYPE e [<!ENTITY c \"bread\">]><soap:Envelope xmlns:soap=\"" + Soap
+				+ "\"><soap:Body><Products xmlns=\"http://127.0.0.1/Demo/\"><category>&c;</category></Products></soap:Body></soap:Envelope>", "text/xml", "SOAPAction", "\"Products\"");
+			Assert.Contains("<h1>XML Parse Error</h1>", Host.Text(declared));
 		}
 
 		[Fact]
@@ -104,6 +139,17 @@ namespace Tests
 			Assert.Equal(new[] { "DataSet", "Parameters" }, root.Elements("member").Select(m => (string)m.Element("name")));
 			Assert.Equal(new[] { "Parameters", "total" }, root.Elements("member").Last().Descendants("name").Select(n => n.Value));
 			Assert.Equal(new[] { "4", "5" }, XmlRpcCall("Catalog", "bread").Descendants("i4").Select(i => i.Value));
+		}
+
+		[Fact]
+		public void XmlRpcWritesBooleansAsOneOrZeroAndAnyArray()
+		{
+			var text = new StringWriter();
+			var rpc = new XMLRPCTextWriter(new XmlTextWriter(text));
+			rpc.WriteSimpleObject(true);
+			rpc.WriteSimpleObject(new long[] { 7 });
+			rpc.Flush();
+			Assert.Equal("<boolean>1</boolean><array><data><value><string>7</string></value></data></array>", text.ToString());
 		}
 
 		[Fact]

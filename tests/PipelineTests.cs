@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -28,6 +29,7 @@ namespace Tests
 				Host.Get("Demo.Inputs.json?q=hello", "Cookie", "flavour=mint", "X-Demo", "probe").Split(new[] { ",\"Parameters\"" }, StringSplitOptions.None)[0]);
 			Assert.StartsWith("{\"DataSet\":{\"Tables\":[{\"Items\":[{\"q\":\"posted\",\"flavour\":\"\",\"agent\":\"\",\"fixed\":\"always\",\"note\":\"given\"}]}]}",
 				Host.Text(Host.Send(HttpMethod.Post, "Demo.Inputs.json", "q=posted&note=given")));
+			Assert.StartsWith("{\"DataSet\":{\"Tables\":[{\"Items\":[{\"q\":\"a+b%c\"", Host.Text(Host.Send(HttpMethod.Post, "Demo.Inputs.json", "q=a%2Bb%25c")));
 			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"The parameter 'q' is not valid: The parameter can not be null.\"]}", Host.Get("Demo.Inputs.json"));
 			Assert.Equal("{\"ObjectName\":\"result\",\"Errors\":[\"The parameter 'note' is not valid: The value 'abcdef' is longer than 5 characters.\"]}", Host.Get("Demo.Inputs.json?q=x&note=abcdef"));
 		}
@@ -105,6 +107,10 @@ namespace Tests
 			Assert.Contains("<Parameter Name=\"who\" Value=\"" + who + "\" />\n  <Credential Name=\"machineid\" Value=\"********\" />", text);
 			text = Host.Log("<Parameter Name=\"code\" Value=\"" + who + "\" />");
 			Assert.Contains("<Exception Name=\"Message\" Value=\"The parameter 'n' is not valid: The value '99' is bigger than 10.\" />", text);
+			Host.Get("Demo.Whoami.json?tag=" + who, "Authorization", "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("alice:wonderland")), "Cookie", "MACHINEID=" + who);
+			text = Host.Log("<Parameter Name=\"tag\" Value=\"" + who + "\" />");
+			Assert.Contains("<Execution Name=\"machine\" Value=\"********\" />", text);
+			Assert.DoesNotContain("<Execution Name=\"machine\" Value=\"" + who + "\" />", text);
 		}
 
 		[Fact]

@@ -43,6 +43,9 @@ namespace Tests
 			Assert.Contains("Authorization is required for this request.", Run(new ExecutionContext(State("Admin"), null)));
 			Assert.StartsWith("{\"DataSet\":{\"Tables\":[{\"Items\":[{\"status\":\"granted\"}]}]}", Run(new ExecutionContext(State("Admin"), "0\nalice\nwonderland\n\nAdmin")));
 			Assert.Equal("Status: 500 NotBriteZaException\r\nError Id: FF:FF:FF\r\nMessage: \r\nLogin not allowed in this context!", Run(new ExecutionContext(State("User"), null)));
+			ExecutionState help = State("", "ATOM", "Echo");
+			help.Extension = ExtensionType.DL;
+			Assert.Contains("<title>Help for: Demo.Echo</title>", Run(new ExecutionContext(help, null)));
 		}
 
 		[Fact]
@@ -63,7 +66,10 @@ namespace Tests
 			string config = File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile)
 				.Replace("<add name=\"Idle\" ", "<add name=\"Lazy\" ")
 				.Replace("name=\"note\" parameterName=\"@note\" type=\"String\" size=\"5\"", "name=\"note\" parameterName=\"@note\" type=\"String\" size=\"6\"")
-				.Replace("<add name=\"AtMostFive\" ", "<add name=\"AtMostSix\" ");
+				.Replace("<add name=\"AtMostFive\" ", "<add name=\"AtMostSix\" ")
+				.Replace("<add name=\"QuantityLimit\" ", "<add name=\"Swapped\" ")
+				.Replace("<add name=\"KnownProduct\" ", "<add name=\"QuantityLimit\" ")
+				.Replace("<add name=\"Swapped\" ", "<add name=\"KnownProduct\" ");
 			string copy = Path.GetTempFileName();
 			File.WriteAllText(copy, config);
 			Configuration changed = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = copy }, ConfigurationUserLevel.None);
@@ -76,7 +82,9 @@ namespace Tests
 			Assert.Contains("AtomData New Demo/Idle >", seen);
 			Assert.Contains("AtomData Remove Demo/Lazy >", seen);
 			Assert.Contains("ParameterData Change Demo/Inputs/note/size 6>5", seen);
-			Assert.Equal(5, seen.Count);
+			Assert.Contains("ShieldParameterData New QuantityLimit/quantity >", seen);
+			Assert.Contains("ShieldParameterData Remove QuantityLimit/product >", seen);
+			Assert.Equal(9, seen.Count);
 		}
 	}
 }

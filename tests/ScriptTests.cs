@@ -56,6 +56,8 @@ namespace Tests
 				"public class Handler : MS.Services.IScriptShield { public void Protect(System.Collections.Specialized.StringDictionary p, MS.Services.IBriteZaContext c) { } }"));
 			Assert.Equal("The 'Handler' class must implement either 'IScriptExecutor', 'IScriptValidator' or 'IScriptShield'!", Compiler.CheckCompile(data, "public class Handler { }"));
 			Assert.Contains("[ERROR CS1525]", Compiler.CheckCompile(data, "public class Handler { void M() { int = ; } }"));
+			data.Code = "public class Handler { void M() { int unused; } }";
+			Assert.NotNull(Compiler.Compile("Demo", "Warned", data).GetType("Handler"));
 		}
 	}
 }

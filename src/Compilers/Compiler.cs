@@ -64,7 +64,7 @@ namespace MS.Services.Compilers
 			cp.ReferencedAssemblies.Add(currDir + "/Microsoft.Practices.EnterpriseLibrary.Common.dll");
 
 			if (data.References.Length > 0) {
-				string[] refs = data.References.Split(';');
+				string[] refs = data.References.Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
 				foreach (String r in refs) {
 					// A reference starting with ".\" is resolved next to the running assembly; any
 					// other reference is passed to the compiler unchanged.
@@ -84,8 +84,8 @@ namespace MS.Services.Compilers
 
 			CompilerResults cr = provider.CompileAssemblyFromSource(cp, data.Code);
 
-			// Are there any compilation errors?
-			if (cr.Errors.Count > 0) {
+			// Are there any compilation errors? Warnings alone let the assembly through.
+			if (cr.Errors.HasErrors) {
 				StringBuilder sb = new StringBuilder(cr.Errors.Count);
 				foreach (CompilerError e in cr.Errors) {
 					sb.AppendFormat("\r\nAt ({1},{2}) [{0} {3}]: {4}", 
@@ -147,7 +147,7 @@ namespace MS.Services.Compilers
 				// Here ".\" references are not resolved against the running directory, so they may
 				// fail here while succeeding in Compile.
 				if (data.References.Length > 0) {
-					string[] refs = data.References.Split(';');
+					string[] refs = data.References.Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
 					foreach (String r in refs) {
 						cp.ReferencedAssemblies.Add(r);
 					}

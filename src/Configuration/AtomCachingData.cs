@@ -131,7 +131,7 @@ namespace MS.Services.Configuration
 
         public bool IsEmpty()
         {
-            return base.Name[0] == 'N'; //name is None
+            return base.Name == "None";
         }
 
         /// <summary>

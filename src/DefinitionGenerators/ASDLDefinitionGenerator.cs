@@ -203,16 +203,17 @@ namespace MS.Services.DefinitionGenerators
                         string parameterName = parameter.Name;
                         if (!parameter.IsNullable)
                         {
-                            // In ActionScript !x is also true for 0, false and "", so a
-                            // non-nullable input holding any of these reports "NUL name".
-                            code.Append(string.Format("\r\n\t\t\tif(!{0}){{asyncResult({{'Errors':['NUL {0}']}});return;}}", parameterName));
+                            // A non-nullable input holding null or undefined reports "NUL name";
+                            // 0, false and "" are values.
+                            code.Append(string.Format("\r\n\t\t\tif({0}==null){{asyncResult({{'Errors':['NUL {0}']}});return;}}", parameterName));
                         }
 
                         if (parameter.Type == ParameterTypeType.String ||
                             parameter.Type == ParameterTypeType.Char)
                         {
-                            // A string or char argument longer than Size reports "SIZ name".
-                            code.Append(string.Format("\r\n\t\t\tif({0}.length>{1}){{asyncResult( {{'Errors':['SIZ {0}']}});return;}}", parameterName, parameter.Size));
+                            // A string or char argument longer than Size reports "SIZ name"; null
+                            // has no length to check.
+                            code.Append(string.Format("\r\n\t\t\tif({0}!=null&&{0}.length>{1}){{asyncResult( {{'Errors':['SIZ {0}']}});return;}}", parameterName, parameter.Size));
                         }
 
                         foreach (ValidatorData vd in parameter.Validators)

@@ -160,9 +160,9 @@ blockquote {margin-top:0px;margin-left:0px;margin-right:0px;margin-bottom:0px;pa
 
                if(!string.IsNullOrEmpty(pd.Description)) {
                   w.Append("<b>Description: ");
+                  w.Append(pd.Description);
+                  w.Append("</b><br>");
                }
-               w.Append(pd.Description);
-               w.Append("</b><br>");
 
                w.Append("<b>Type:</b> ");
                w.Append(pd.Type.ToString());
@@ -301,13 +301,11 @@ blockquote {margin-top:0px;margin-left:0px;margin-right:0px;margin-bottom:0px;pa
 				w.Append("=");
 				w.Append(dg.Name);
 				w.Append(@""">");
-				// AppendFormat treats the name, description and MIME type as format strings, so a
-				// '{' or '}' in them throws a FormatException.
-				w.AppendFormat(dg.Name);
+				w.Append(dg.Name);
 				w.Append(@"</a></b><font color=""#000000"">: ");
-				w.AppendFormat(dg.Description);
+				w.Append(dg.Description);
 				w.Append(" (");
-				w.AppendFormat(dg.MimeType);
+				w.Append(dg.MimeType);
 				w.Append(")");
 
 				w.Append(@"</font><br>");

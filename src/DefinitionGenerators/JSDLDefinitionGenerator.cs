@@ -145,13 +145,13 @@ namespace MS.Services.DefinitionGenerators
                         string name = p.Name;
                         if (!p.IsNullable)
                         {
-                            sb.Append(String.Format("if(!{0}){{asyncResult({{'Errors':['NUL {0}']}});return;}}", name));
+                            sb.Append(String.Format("if({0}==null){{asyncResult({{'Errors':['NUL {0}']}});return;}}", name));
                         }
                         // Double and Char values are checked by string length against Size, so the
                         // client must pass these as strings.
                         if (p.Type == ParameterTypeType.Double || p.Type == ParameterTypeType.Char)
                         {
-                            sb.Append(String.Format("if({0}.length>{1}){{asyncResult( {{'Errors':['SIZ {0}']}});return;}}", name, p.Size));
+                            sb.Append(String.Format("if({0}!=null&&{0}.length>{1}){{asyncResult( {{'Errors':['SIZ {0}']}});return;}}", name, p.Size));
                         }
 
                         // A validator whose client code is empty adds nothing to the checks; it is
@@ -190,11 +190,11 @@ namespace MS.Services.DefinitionGenerators
                         string name = p.Name;
                         if (!p.IsNullable)
                         {
-                            sb.Append(String.Format("if(!{0}) return {{'Errors':['NUL {0}']}};", name));
+                            sb.Append(String.Format("if({0}==null) return {{'Errors':['NUL {0}']}};", name));
                         }
                         if (p.Type == ParameterTypeType.Double || p.Type == ParameterTypeType.Char)
                         {
-                            sb.Append(String.Format("if({0}.length>{1}) return {{'Errors':['SIZ {0}']}};", name, p.Size));
+                            sb.Append(String.Format("if({0}!=null&&{0}.length>{1}) return {{'Errors':['SIZ {0}']}};", name, p.Size));
                         }
 
                         foreach (ValidatorData vd in p.Validators)

@@ -236,7 +236,7 @@ namespace MS.Services.DefinitionGenerators
                 case ParameterTypeType.Binary:
                     return "s:base64Binary";
                 case ParameterTypeType.Byte:
-                    return "s:byte";
+                    return "s:unsignedByte";
                 case ParameterTypeType.Char:
                     return "s:string";
                 case ParameterTypeType.DateTime:

@@ -45,9 +45,9 @@ namespace MS.Services.DefinitionGenerators
             for (int i = 0; i < parameters.Count; i++)
             {
                 string key = parameters.GetKey(i);
-                // Every request parameter except the definition language selector becomes a
-                // transform parameter of the same name.
-                if (key != Properties.Resources.DefinitionLanguageType)
+                // Every request parameter except the definition language selector and service,
+                // which is already passed, becomes a transform parameter of the same name.
+                if (key != Properties.Resources.DefinitionLanguageType && key != "service")
                 {
                     args.AddParam(key, "", parameters.Get(i));
                 }

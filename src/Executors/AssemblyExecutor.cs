@@ -73,6 +73,9 @@ namespace MS.Services.Executors
 		/// <param name="generator">Generator that will provide output format</param>
 		public override void Execute(AtomData atom, IBriteZaContext context, IGenerator generator)
 		{
+			// The header is written before anything that can throw, and the finally block always
+			// writes the footer, even on failure, so output stays paired.
+			generator.WriteHeader(true);
 			try
 			{
 				ICommand assemblyInstance;
@@ -86,9 +89,6 @@ namespace MS.Services.Executors
 					// ExecutorNotCreatedException.
 					throw new ExecutorNotCreatedException(assemblyName, className, null);
 				}
-				// The header is written before the command runs, and the finally block always
-				// writes the footer, even on failure, so output stays paired.
-				generator.WriteHeader(true);
 				// The command reads and writes the parameter collection in place. WriteParameters
 				// then emits the updated values.
 				assemblyInstance.Execute(context.Parameters.ExecutionCollection);

@@ -43,17 +43,20 @@ namespace MS.Services.Executors
                     this.CurrentAtom,
                     this.name);
 
-                if (!cache.Contains(key))
+                // Read once, so a handler that expires meanwhile is compiled again.
+                IScriptExecutor cached = cache[key] as IScriptExecutor;
+                if (cached == null)
                 {
                     Assembly assembly = Compilers.Compiler.Compile(this.CurrentService, this.CurrentAtom, data);
 
                     Type type = assembly.GetType("Handler");
 
-                    IScriptExecutor scriptExecutor = Activator.CreateInstance(type) as IScriptExecutor;
+                    IScriptExecutor scriptExecutor = type == null ? null : Activator.CreateInstance(type) as IScriptExecutor;
 
                     if (scriptExecutor != null)
                     {
                         cache.Add(key, scriptExecutor);
+                        cached = scriptExecutor;
                     }
                     else
                     {
@@ -61,7 +64,7 @@ namespace MS.Services.Executors
                     }
                 }
 
-                return cache[key] as IScriptExecutor;
+                return cached;
             }
         }
         #endregion

@@ -57,10 +57,14 @@ namespace MS.Services.Executors
                     engine = cm[key] as API.PythonEngine;
                 }
 
-                // context and generator change per request and are rebound before every run.
-                engine.SetVariable("context", context);
-                engine.SetVariable("generator", generator);
-                engine.Execute(this.code);
+                // context and generator change per request and are rebound before every run; the
+                // cached engine runs one request at a time, so no run sees another's bindings.
+                lock (engine)
+                {
+                    engine.SetVariable("context", context);
+                    engine.SetVariable("generator", generator);
+                    engine.Execute(this.code);
+                }
                 
             }
             finally

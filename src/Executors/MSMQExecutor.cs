@@ -85,10 +85,12 @@ namespace MS.Services.Executors
             {
                 message.ResponseQueue = new MessageQueue(responseQueue);
             }
-            MessageQueue messageQueue = new MessageQueue(formatName);
             // The message is sent before any output is written, so a failed send throws before the
             // header and no partial response is produced.
-            messageQueue.Send(message);
+            using (MessageQueue messageQueue = new MessageQueue(formatName))
+            {
+                messageQueue.Send(message);
+            }
             // One-way atoms produce no output at all. Otherwise the caller gets a one-row table
             // holding the GUID.
             if (!atom.OneWay)

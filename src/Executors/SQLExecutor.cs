@@ -121,7 +121,7 @@ namespace MS.Services.Executors
                     Hashtable executionCollection = context.Parameters.ExecutionCollection;
                     foreach (ParameterData data in atom.Parameters)
                     {
-                        if (data.Direction == ParameterDirection.Output || data.Direction == ParameterDirection.Return)
+                        if (data.Direction == ParameterDirection.Output || data.Direction == ParameterDirection.InputOutput || data.Direction == ParameterDirection.Return)
                         {
                             if (executionCollection.ContainsKey(data.Name))
                                 executionCollection[data.Name] = command.Parameters[data.ParameterName].Value.ToString();
@@ -186,7 +186,7 @@ namespace MS.Services.Executors
                     return DbType.String;
 
                 case ParameterTypeType.TimeStamp:
-                    return DbType.Byte;
+                    return DbType.Binary;
 
                 default:
                     return DbType.String;

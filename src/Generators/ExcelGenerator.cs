@@ -55,8 +55,8 @@ namespace MS.Services.Generators
 			writer.WriteAttributeString("xmlns", "urn:schemas-microsoft-com:office:office");
 			writer.WriteElementString("Author", Service.Name + "." + Atom.Name);
 			writer.WriteElementString("LastAuthor", "");
-			DateTime now = DateTime.Now;
-			string date = string.Format("{0}-{1}-{2}T{3}:{4}:{5}Z", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
+			DateTime now = DateTime.UtcNow;
+			string date = string.Format("{0:0000}-{1:00}-{2:00}T{3:00}:{4:00}:{5:00}Z", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
 			writer.WriteElementString("Created", date);
 			writer.WriteElementString("LastSaved", date);
 			writer.WriteElementString("Version", "11.6408");
@@ -235,7 +235,7 @@ namespace MS.Services.Generators
 				DataColumn column = table.Columns[i];
 				Type type = column.DataType;
 
-				if (type.Equals(typeof(int)) || type.Equals(typeof(short)) || type.Equals(typeof(long)) || type.Equals(typeof(byte)) || type.Equals(typeof(double)) || type.Equals(typeof(float)) || type.Equals(typeof(float)))
+				if (type.Equals(typeof(int)) || type.Equals(typeof(short)) || type.Equals(typeof(long)) || type.Equals(typeof(byte)) || type.Equals(typeof(double)) || type.Equals(typeof(float)) || type.Equals(typeof(decimal)))
 					columnTypes[i] = "Number";
 				else if (type.Equals(typeof(DateTime)))
 				{
@@ -291,8 +291,9 @@ namespace MS.Services.Generators
 				writer.WriteStartElement("Row");
 				for (j = 0; j < columnsCount; j++)
 				{
-					string value = row[j].GetType().Equals(typeof(DateTime)) ? GetDateValue((DateTime)row[j]) : row[j].ToString();
-					WriteCell(columnsTypes[j], columnsTypes[j], value);
+					// Numbers are written in the invariant culture; a null is an empty String cell.
+					string value = row[j].GetType().Equals(typeof(DateTime)) ? GetDateValue((DateTime)row[j]) : Convert.ToString(row[j], System.Globalization.CultureInfo.InvariantCulture);
+					WriteCell(columnsTypes[j], row[j] == DBNull.Value ? "String" : columnsTypes[j], value);
 				}
 				writer.WriteEndElement();
 			}

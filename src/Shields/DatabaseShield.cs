@@ -118,9 +118,17 @@ namespace MS.Services.Shields
 					}
 				}
 			}
+			catch (ShieldException)
+			{
+				throw;
+			}
 			catch (Exception e)
 			{
 				throw new ShieldException(shieldName + ": Database Operation Failed On DatabaseShield! ", e);
+			}
+			finally
+			{
+				command.Dispose();
 			}
 		} // Protect
 	} // Class DatabaseShield

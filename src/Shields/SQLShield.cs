@@ -72,6 +72,10 @@ namespace MS.Services.Shields
 					}
 				}
 			}
+			catch(ShieldException)
+			{
+				throw;
+			}
 			catch(Exception ex)
 			{
 				throw new ShieldException(shieldName + ": Database Operation Failed On SQLShield! ", ex);

@@ -83,7 +83,7 @@ namespace MS.Services.Validators
             SqlCommand cmd = GetCommand( serviceName, atomName, parameterData.Name, cacheName );
 
             // set the first parameter.
-			cmd.Parameters[0].Value = data;
+			cmd.Parameters[0].Value = (object) data ?? DBNull.Value;
     
 			// Any database failure is wrapped so callers can tell which atom, parameter and
 			// validator failed.

@@ -55,9 +55,9 @@ namespace MS.Services.Validators
             // The compiled assembly must contain a type named Handler at the top level with a
             // public parameterless constructor.
             Type t = a.GetType("Handler");
-            IScriptValidator isv = Activator.CreateInstance(t) as IScriptValidator;
-            // An instance of the wrong type is rejected here so the failure names the script
-            // instead of throwing a null reference later.
+            IScriptValidator isv = t == null ? null : Activator.CreateInstance(t) as IScriptValidator;
+            // A missing Handler or an instance of the wrong type is rejected here so the failure
+            // names the script instead of throwing a null reference later.
             if (isv == null)
             {
                 throw new CompilerCompileException(key, "Validator does not implement 'IScriptValidator'!", null );

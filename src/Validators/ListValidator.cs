@@ -39,7 +39,7 @@ namespace MS.Services.Validators
             string v;
             bool found = false;
 
-            v = (!caseSensitive) ? data.ToUpper() : data;
+            v = (!caseSensitive && data != null) ? data.ToUpper() : data;
             for (int i = 0; i < items.Length; i++)
             {
                 // Trim strips both ends of a list item, not only leading spaces, and is never

@@ -88,15 +88,15 @@ namespace MS.Services.Validators
 		{
 			StringBuilder sb = new StringBuilder();
 			String parName = parameterData.Name;
-			// The client check compares against quoted strings, so numbers are compared as text in
-			// the browser, e.g. "10" is less than "9".
+			// Numeric bounds are written as numbers, so the browser compares numbers, not text;
+			// other bounds are quoted script strings.
+			string quote = (parameterData.Type == ParameterTypeType.String || parameterData.Type == ParameterTypeType.Char ||
+				parameterData.Type == ParameterTypeType.DateTime) ? "'" : "";
 			if ( max.Length > 0 ) {
-				// Doubling quotes escapes them for SQL-style strings, not JScript; a bound
-				// containing a quote changes the emitted script.
-				sb.Append(string.Format("if({0}>'{1}') return {{'Errors':['MAX {0}']}};", parName, max.Replace("'","''")) );
+				sb.Append(string.Format("if({0}>{2}{1}{2}) return {{'Errors':['MAX {0}']}};", parName, max.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
 			}
 			if ( min.Length > 0 ) {
-				sb.Append(string.Format("if({0}<'{1}') return {{'Errors':['MIN {0}']}};", parName, min.Replace("'","''")) );
+				sb.Append(string.Format("if({0}<{2}{1}{2}) return {{'Errors':['MIN {0}']}};", parName, min.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
 			}
 			return sb.ToString();
 		}
@@ -108,11 +108,13 @@ namespace MS.Services.Validators
 		{
 			StringBuilder sb = new StringBuilder();
 			String parName = parameterData.Name;
+			string quote = (parameterData.Type == ParameterTypeType.String || parameterData.Type == ParameterTypeType.Char ||
+				parameterData.Type == ParameterTypeType.DateTime) ? "'" : "";
 			if ( max.Length > 0 ) {
-				sb.Append(string.Format("if({0}>'{1}') {{asyncResult( {{'Errors':['MAX {0}']}}); return;}}", parName, max.Replace("'","''")) );
+				sb.Append(string.Format("if({0}>{2}{1}{2}) {{asyncResult( {{'Errors':['MAX {0}']}}); return;}}", parName, max.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
 			}
 			if ( min.Length > 0 ) {
-				sb.Append(string.Format("if({0}<'{1}') {{asyncResult(  {{'Errors':['MIN {0}']}}); return;}}", parName, min.Replace("'","''")) );
+				sb.Append(string.Format("if({0}<{2}{1}{2}) {{asyncResult(  {{'Errors':['MIN {0}']}}); return;}}", parName, min.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
 			}
 			return sb.ToString();
 		}
@@ -168,9 +170,7 @@ namespace MS.Services.Validators
 				}
 			}
 			catch (Exception e) {
-				// The message always shows min, even when the maximum or the value failed to
-				// convert.
-				throw new ParameterException(parameterData.Name, string.Format(Resources.ParameterValidationConversion, min, message), e);
+				throw new ParameterException(parameterData.Name, string.Format(Resources.ParameterValidationConversion, val, message), e);
 			}
 			return null;
 		}

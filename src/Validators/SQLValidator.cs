@@ -75,6 +75,10 @@ namespace MS.Services.Validators
 			{
 				throw new ValidatorExecutionException(atomName, parameterData.Name, name, e);
 			}
+			finally
+			{
+				sqlCommand.Dispose();
+			}
 
 			// The rule is inverted from a boolean: zero means valid, and any nonzero value rejects
 			// the parameter.
@@ -113,8 +117,7 @@ namespace MS.Services.Validators
 				case ParameterTypeType.String:
 					return DbType.String;
 				case ParameterTypeType.TimeStamp:
-					// TimeStamp is mapped to a single byte, not to a binary type.
-					return DbType.Byte;
+					return DbType.Binary;
 				default:
 					return DbType.String;
 			}

@@ -42,7 +42,9 @@ namespace MS.Services.Validators
 
             string name = string.Format("XmlValidator:{0}", url);
 
-            if (!cm.Contains(name))
+            // Read once, so a document that expires meanwhile is downloaded again.
+            XmlDocument cached = cm[name] as XmlDocument;
+            if (cached == null)
             {
                 var xmlDoc = new XmlDocument();
                 // A null resolver stops the parser from fetching external entities or DTDs named
@@ -59,10 +61,10 @@ namespace MS.Services.Validators
                     cm.Add(name, xmlDoc, CacheItemPriority.Normal, null, new AbsoluteTime(new TimeSpan(0, expires, 0)));
                 else
                     return xmlDoc;
+                cached = xmlDoc;
             }
 
-            // Also returns null if the item expired between the Contains check and this read.
-            return cm[name] as XmlDocument;
+            return cached;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace MS.Services.Configuration.Executors
         public IExecutor Assemble(IBuilderContext context, ExecutorData objectConfiguration,
             IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
-            FileExecutorData fdd = (FileExecutorData)objectConfiguration;
+            XMLExecutorData fdd = (XMLExecutorData)objectConfiguration;
 
             // Each call builds a new executor from the configuration object.
             IExecutor file = new XMLExecutor(fdd);

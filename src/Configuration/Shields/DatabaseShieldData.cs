@@ -47,6 +47,9 @@ namespace MS.Services.Configuration.Shields
         {
             List<MSCompareItem> ret = base.Compare(data, fields);
             DatabaseShieldData target = data as DatabaseShieldData;
+            // A shield of another type, or none, has only the base comparison.
+            if (target == null)
+                return ret;
 
             if (this.ConnectionStringName != target.ConnectionStringName)
             {

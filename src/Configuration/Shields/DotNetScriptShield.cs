@@ -49,9 +49,10 @@ namespace MS.Services.Configuration.Shields
 		public override List<MSCompareItem> Compare(object data, Stack<string> fields)
 		{
 			List<MSCompareItem> items = base.Compare(data, fields);
-			// Assumes data is a DotNetScriptShieldData; another type leaves this null and the
-			// comparisons below throw.
+			// A shield of another type, or none, has only the base comparison.
 			DotNetScriptShieldData dotNetCodeData = data as DotNetScriptShieldData;
+			if (dotNetCodeData == null)
+				return items;
 
 			// Language has changed.
 			if (this.Language != dotNetCodeData.Language)

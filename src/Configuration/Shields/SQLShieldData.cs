@@ -72,6 +72,9 @@ namespace MS.Services.Configuration.Shields
         {
             var top = base.Compare(data, fields);
             var wsd = data as SQLShieldData;
+            // A shield of another type, or none, has only the base comparison.
+            if (wsd == null)
+                return top;
             // wsd is the other side of the comparison; its value goes in first and this instance's
             // second in each item.
             if (ConnectionStringName != wsd.ConnectionStringName)

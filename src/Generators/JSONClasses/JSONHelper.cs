@@ -65,8 +65,8 @@ namespace MS.Services.Generators.JSONClasses
 				{
 					
 					writer.WriteStartArray();
-					// An exception while writing a record is swallowed, leaving that record's
-					// array holding only the values written so far.
+					// An exception while writing a record leaves that record's array holding only
+					// the values written so far, and its message goes to the Errors array.
 					try
 					{
 						for(int i = 0; i < os; i++)
@@ -82,7 +82,10 @@ namespace MS.Services.Generators.JSONClasses
 							}
 						}
 					}
-					catch{}
+					catch(Exception ex)
+					{
+						writer.WriteError(ex.Message);
+					}
 					writer.WriteEndArray();
 				}
 				writer.WriteEndArray();

@@ -201,12 +201,11 @@ namespace MS.Services.Generators.JSONClasses
         }
 
         /// <summary>
-        /// Formatted with the current culture, so a comma decimal separator can appear in the
-        /// output.
+        /// Formatted with the invariant culture, so the decimal separator is always a point.
         /// </summary>
         public void WriteValue(double value)
         {
-            WriteV(value.ToString());
+            WriteV(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public void WriteValue(string value)
@@ -255,7 +254,7 @@ namespace MS.Services.Generators.JSONClasses
 
         public void WriteProperty(string name, double value)
         {
-            WriteP(name, value.ToString());
+            WriteP(name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -17,9 +17,8 @@ namespace MS.Services.Generators.JSONClasses
 		}
 
 		/// <summary>
-		/// Returns JSON text for a value. Integral types and bool use ToString, so true comes out
-		/// as "True", not the JSON literal. Other types, including float and decimal, are quoted
-		/// via ToString.
+		/// Returns JSON text for a value. Integral types use ToString and bool the JSON literals
+		/// true and false. Other types, including float and decimal, are quoted via ToString.
 		/// </summary>
 		public static string GetValue(object data)
 		{
@@ -29,7 +28,7 @@ namespace MS.Services.Generators.JSONClasses
 			}
 			else if(data is int || data is bool || data is byte || data is short || data is long)
 			{
-				return data.ToString();
+				return (data is bool) ? ((bool) data ? "true" : "false") : data.ToString();
 			}
 			else if(data is DateTime)
 			{
@@ -76,8 +75,7 @@ namespace MS.Services.Generators.JSONClasses
 			for (i = 0; i < len; i += 1)
 			{
 				c = s[i];
-				// '>' is escaped as well, so "a>b" becomes "a\>b".
-				if ((c == '\\') || (c == '"') || (c == '>'))
+				if ((c == '\\') || (c == '"'))
 				{
 					sb.Append('\\');
 					sb.Append(c);
@@ -102,7 +100,8 @@ namespace MS.Services.Generators.JSONClasses
 				{
 					sb.Append("\\r");
 				}
-				else if (c < ' ')
+				// '>' is escaped as well, so "a>b" becomes "a\u003eb".
+				else if (c < ' ' || c == '>')
 				{								
 					string t;			
 					t = "000" + ((int) c).ToString("x");

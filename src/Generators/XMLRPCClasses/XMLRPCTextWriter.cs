@@ -275,7 +275,7 @@ namespace MS.Services.Generators.XMLRPCClasses {
       }
 
       public void WriteValue(bool value) {
-         writer.WriteElementString("bool", (value)? "true" : "false");
+         writer.WriteElementString("boolean", (value)? "1" : "0");
       }
 
       public void WriteValue(int value) {
@@ -341,25 +341,30 @@ namespace MS.Services.Generators.XMLRPCClasses {
                WriteArray((string[])v);
             }
 
-            if(v is int[]) {
+            else if(v is int[]) {
                WriteArray((int[])v);
             }
 
-            if(v is short[]) {
+            else if(v is short[]) {
                // Widens each short to int so the array is written with the int overload.
                WriteArray(Array.ConvertAll((short[])v, s => (int)s));
             }
 
-            if(v is double[]) {
+            else if(v is double[]) {
                WriteArray((double[])v);
             }
 
-            if(v is DateTime[]) {
+            else if(v is DateTime[]) {
                WriteArray((DateTime[])v);
             }
 
-            if(v is bool[]) {
+            else if(v is bool[]) {
                WriteArray((bool[])v);
+            }
+
+            else {
+               // Any other array is written element by element as simple objects.
+               WriteArray(new System.Collections.ArrayList((Array)v));
             }
          }
          else if(v is System.Collections.ArrayList) {
