@@ -59,8 +59,6 @@ namespace MS.Services.Validators
                 // again on every validation.
                 if (expires > 0)
                     cm.Add(name, xmlDoc, CacheItemPriority.Normal, null, new AbsoluteTime(new TimeSpan(0, expires, 0)));
-                else
-                    return xmlDoc;
                 cached = xmlDoc;
             }
 
