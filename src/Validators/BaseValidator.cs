@@ -54,5 +54,13 @@ namespace MS.Services.Validators
         #endregion
 
         public abstract string GetHelpHTML();
+
+        /// <summary>
+        /// Escapes a value for a single-quoted client script string.
+        /// </summary>
+        protected static string EscapeScriptString(string value)
+        {
+            return value.Replace("\\", "\\\\").Replace("'", "\\'");
+        }
     }
 }

@@ -88,15 +88,11 @@ namespace MS.Services.Validators
 		{
 			StringBuilder sb = new StringBuilder();
 			String parName = parameterData.Name;
-			// Numeric bounds are written as numbers, so the browser compares numbers, not text;
-			// other bounds are quoted script strings.
-			string quote = (parameterData.Type == ParameterTypeType.String || parameterData.Type == ParameterTypeType.Char ||
-				parameterData.Type == ParameterTypeType.DateTime) ? "'" : "";
 			if ( max.Length > 0 ) {
-				sb.Append(string.Format("if({0}>{2}{1}{2}) return {{'Errors':['MAX {0}']}};", parName, max.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
+				sb.Append(string.Format("if({0}>{1}) return {{'Errors':['MAX {0}']}};", parName, ClientBound(parameterData, max)) );
 			}
 			if ( min.Length > 0 ) {
-				sb.Append(string.Format("if({0}<{2}{1}{2}) return {{'Errors':['MIN {0}']}};", parName, min.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
+				sb.Append(string.Format("if({0}<{1}) return {{'Errors':['MIN {0}']}};", parName, ClientBound(parameterData, min)) );
 			}
 			return sb.ToString();
 		}
@@ -108,15 +104,24 @@ namespace MS.Services.Validators
 		{
 			StringBuilder sb = new StringBuilder();
 			String parName = parameterData.Name;
-			string quote = (parameterData.Type == ParameterTypeType.String || parameterData.Type == ParameterTypeType.Char ||
-				parameterData.Type == ParameterTypeType.DateTime) ? "'" : "";
 			if ( max.Length > 0 ) {
-				sb.Append(string.Format("if({0}>{2}{1}{2}) {{asyncResult( {{'Errors':['MAX {0}']}}); return;}}", parName, max.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
+				sb.Append(string.Format("if({0}>{1}) {{asyncResult( {{'Errors':['MAX {0}']}}); return;}}", parName, ClientBound(parameterData, max)) );
 			}
 			if ( min.Length > 0 ) {
-				sb.Append(string.Format("if({0}<{2}{1}{2}) {{asyncResult(  {{'Errors':['MIN {0}']}}); return;}}", parName, min.Replace("\\", "\\\\").Replace("'", "\\'"), quote) );
+				sb.Append(string.Format("if({0}<{1}) {{asyncResult(  {{'Errors':['MIN {0}']}}); return;}}", parName, ClientBound(parameterData, min)) );
 			}
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// A bound as client script: numeric bounds are written as numbers, so the browser compares
+		/// numbers, not text; other bounds are quoted script strings.
+		/// </summary>
+		private static string ClientBound(ParameterData parameterData, string bound)
+		{
+			string quote = (parameterData.Type == ParameterTypeType.String || parameterData.Type == ParameterTypeType.Char ||
+				parameterData.Type == ParameterTypeType.DateTime) ? "'" : "";
+			return quote + EscapeScriptString(bound) + quote;
 		}
 
 		public override String GetHelpHTML()

@@ -58,7 +58,7 @@ namespace MS.Services.Validators
 			if ( regExp.Length > 0 ) {
 				// The "g" flag is always added, which makes a reused JScript RegExp stateful; here
 				// a new object is built per test, so it has no effect.
-				return string.Format("if(!(new RegExp('{0}','g{1}')).test({2})) return {{'Errors':['REG {2}']}};", regExp.Replace("\\", "\\\\").Replace("'", "\\'"), this.ToJScriptRegExpOptions(options), parName);
+				return string.Format("if(!(new RegExp('{0}','g{1}')).test({2})) return {{'Errors':['REG {2}']}};", EscapeScriptString(regExp), this.ToJScriptRegExpOptions(options), parName);
 			}
 			return "";
 		}
@@ -67,7 +67,7 @@ namespace MS.Services.Validators
 		{
 			string parName = parameterData.Name;
 			if ( regExp.Length > 0 ) {
-				return string.Format("if(!(new RegExp('{0}','g{1}')).test({2})) {{asyncResult(  {{'Errors':['REG {2}']}}); return;}}", regExp.Replace("\\", "\\\\").Replace("'", "\\'"), this.ToJScriptRegExpOptions(options), parName);
+				return string.Format("if(!(new RegExp('{0}','g{1}')).test({2})) {{asyncResult(  {{'Errors':['REG {2}']}}); return;}}", EscapeScriptString(regExp), this.ToJScriptRegExpOptions(options), parName);
 			}
 			return "";
 		}
