@@ -205,15 +205,15 @@ namespace MS.Services
         {
             this.credentialData = new StringDictionary();
 
-            string[] credentiaLines = credentialText.Split(credentialSeperator);
+            string[] credentialLines = credentialText.Split(credentialSeperator);
 
-            for (int i = 0; i < credentiaLines.Length; i++)
+            for (int i = 0; i < credentialLines.Length; i++)
             {
-                int index = credentiaLines[i].IndexOf(credentialFieldSeperator);
+                int index = credentialLines[i].IndexOf(credentialFieldSeperator);
 
                 if (index >= 0)
                 {
-                    this.credentialData.Add(credentiaLines[i].Substring(0, index), credentiaLines[i].Substring(index + 1));
+                    this.credentialData.Add(credentialLines[i].Substring(0, index), credentialLines[i].Substring(index + 1));
                 }
             }
             

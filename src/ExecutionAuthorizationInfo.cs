@@ -56,9 +56,9 @@ namespace MS.Services
             if (ticketFields.Length > 4)
             {
                 roles = new String[ticketFields.Length - 4];
-                for (int g = 0; g < roles.Length; g++)
+                for (int i = 0; i < roles.Length; i++)
                 {
-                    roles[g] = ticketFields[g + 4];
+                    roles[i] = ticketFields[i + 4];
                 }
             }
             else
@@ -77,14 +77,14 @@ namespace MS.Services
         {
             this.credentialData = new StringDictionary();
             string[] credentialFields = credentialText.Split(credentialSeperator);
-            for (int h = 0; h < credentialFields.Length; h++)
+            for (int i = 0; i < credentialFields.Length; i++)
             {
-                int seperatorIndex = credentialFields[h].IndexOf(credentialFieldSeperator);
+                int seperatorIndex = credentialFields[i].IndexOf(credentialFieldSeperator);
                 if (seperatorIndex >= 0)
                 {
                     this.credentialData.Add(
-                        credentialFields[h].Substring(0, seperatorIndex),
-                        credentialFields[h].Substring(seperatorIndex + 1));
+                        credentialFields[i].Substring(0, seperatorIndex),
+                        credentialFields[i].Substring(seperatorIndex + 1));
                 }
             }
         }
@@ -158,9 +158,9 @@ namespace MS.Services
         /// </summary>
         public bool HasRole(string roleName)
         {
-            for (int f = 0; f < this.roles.Length; f++)
+            for (int i = 0; i < this.roles.Length; i++)
             {
-                if (this.roles[f] == roleName)
+                if (this.roles[i] == roleName)
                 {
                     return true;
                 }

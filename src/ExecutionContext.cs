@@ -217,9 +217,9 @@ namespace MS.Services
 								this.iServiceProvider.Execute(this);
 							}
 						}
-						catch (Exception invalidTicketEx)
+						catch (Exception executionEx)
 						{
-							this.Error(invalidTicketEx);
+							this.Error(executionEx);
 						}
     			}
 				}
@@ -364,7 +364,7 @@ namespace MS.Services
     	// the error id and every message down the inner exception chain.
     	stream.Close();
 
-    	BriteZaException mse = ex is BriteZaException ? ex as BriteZaException : null;
+    	BriteZaException mse = ex as BriteZaException;
 
       string status;
       string statusText;
@@ -385,14 +385,14 @@ namespace MS.Services
       }
 
 			StringBuilder sb = new StringBuilder();
-			Exception ex2 = ex;
+			Exception inner = ex;
 
-			sb.Append("\r\n" + ex2.Message);
+			sb.Append("\r\n" + inner.Message);
 
-			while (ex2.InnerException != null)
+			while (inner.InnerException != null)
 			{
-				ex2 = ex2.InnerException;
-				sb.Append("\r\n" + ex2.Message);
+				inner = inner.InnerException;
+				sb.Append("\r\n" + inner.Message);
 			}
 
       stream = new MemoryStream();
@@ -411,11 +411,11 @@ namespace MS.Services
 			{
 				try
 				{
-					string str = Encoding.UTF8.GetString(Convert.FromBase64String(list[1]));
+					string credentials = Encoding.UTF8.GetString(Convert.FromBase64String(list[1]));
 
-					if(str != null)
+					if(credentials != null)
 					{
-						string[] cred = str.Split(':');
+						string[] cred = credentials.Split(':');
 
 						if (cred.Length == 2)
 						{

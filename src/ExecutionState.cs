@@ -120,9 +120,9 @@ namespace MS.Services
 			StringBuilder sb = new StringBuilder();
 			// A new serializer is built on every call; Create builds its own, so both must stay
 			// bound to the same type for the XML to round-trip.
-			XmlSerializer _serializer = new XmlSerializer(typeof(ExecutionState));
-			StringWriter _output = new StringWriter(sb);
-			_serializer.Serialize(_output, this);
+			XmlSerializer serializer = new XmlSerializer(typeof(ExecutionState));
+			StringWriter output = new StringWriter(sb);
+			serializer.Serialize(output, this);
 			return sb.ToString();
 		}
 
@@ -158,9 +158,9 @@ namespace MS.Services
 		public static ExecutionState Create(string xmlText)
 		{
 			// Must read the same type that ToString writes, so the two methods stay in step.
-			XmlSerializer _serializer = new XmlSerializer(typeof(ExecutionState));
+			XmlSerializer serializer = new XmlSerializer(typeof(ExecutionState));
 			// Deserialize throws when the text is not a well-formed Request document.
-			return (ExecutionState)_serializer.Deserialize(XmlReader.Create(new StringReader(xmlText)));
+			return (ExecutionState)serializer.Deserialize(XmlReader.Create(new StringReader(xmlText)));
 		}
 	}
 }

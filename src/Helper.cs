@@ -418,8 +418,8 @@ namespace MS.Services
 			StringBuilder buffer = null;
 
 			// originalText must not be null.
-			int os = originalText.Length;
-			for(int i = 0; i < os; i++)
+			int length = originalText.Length;
+			for(int i = 0; i < length; i++)
 			{
 				char ch = originalText[i];
 				switch(ch)
