@@ -148,8 +148,7 @@ namespace MS.Services
 					}
 					else serviceName = null;
 
-					string s = fileName.ToUpper();
-					login = (s == Resources.UserAtom.ToUpper());
+					login = (fileName.ToUpper() == Resources.UserAtom.ToUpper());
 				}
 
 				serviceProvider = BriteZaFactory.CreateServiceProvider();
@@ -426,7 +425,7 @@ namespace MS.Services
 				ticket = parameters.PersistentCollection[name];
 				if ((ticket == null || (ticket.Length == 0)))
 				{
-					ticket = (string) parameters.EnvironmentCollection[name];
+					ticket = parameters.EnvironmentCollection[name];
 					if (ticket == null)
 					{
 						return "";
@@ -546,11 +545,11 @@ namespace MS.Services
 			{
 				try
 				{
-					string text2 = Encoding.UTF8.GetString( Convert.FromBase64String(result[1]) );
-					if(text2 != null)
+					string credentials = Encoding.UTF8.GetString( Convert.FromBase64String(result[1]) );
+					if(credentials != null)
 					{
-						string[] data2 = text2.Split(new char[] {':'}, 2);
-						if(data2.Length == 2) return new string[] {data2[0], data2[1]};
+						string[] parts = credentials.Split(new char[] {':'}, 2);
+						if(parts.Length == 2) return new string[] {parts[0], parts[1]};
 						else throw new InvalidTicketException("Basic-Auth", null);
 					}
 				}catch(Exception ex)
@@ -603,8 +602,7 @@ namespace MS.Services
 		/// <returns>the HttpCookie object</returns>
 		private HttpCookie CreateCookie(string name, string value)
 		{
-			HttpCookie cookie = new HttpCookie(name, value);
-			return cookie;
+			return new HttpCookie(name, value);
 		}
 
 		/// <summary>

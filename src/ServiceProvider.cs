@@ -588,12 +588,11 @@ namespace MS.Services
 		{
 			foreach (ShieldLinkData shieldLinkData in this.atom.Shields)
 			{
-				Hashtable execParam = this.context.Parameters.ExecutionCollection;
 				IShield shield = ShieldFactory.CreateShield (settings.Shields.Get (shieldLinkData.Shield));
 
 				string [][] param = new string [shield.Parameters.Count] [];
 				int i = 0;
-				bool GoOn = true;
+				bool goOn = true;
 				for (i = 0; i < shield.Parameters.Count; i++)
 				{
 					ShieldParameterData shieldParam = shield.Parameters.Get (i);
@@ -630,7 +629,7 @@ namespace MS.Services
 					// failing the request.
 					if (val == null)
 					{
-						GoOn = false;
+						goOn = false;
 						break;
 					}
 					// Each entry is a pair: shield parameter name, then resolved value.
@@ -639,7 +638,7 @@ namespace MS.Services
 					param [i][1] = val;
 				}
 
-				if (GoOn)
+				if (goOn)
 				{
 					shield.Protect (param, spd.Name, atom.Name, shieldLinkData.Name,
 					                settings.CacheName, context);
@@ -679,12 +678,11 @@ namespace MS.Services
 				if (parameter.Type == ParameterTypeType.Char ||
 				    parameter.Type == ParameterTypeType.String)
 				{
-					string stringValue = value.ToString ();
 					// Length is checked only for Char or String types; a value of 11
 					// characters with Size 10 is rejected.
-					if (stringValue.Length > parameter.Size)
+					if (value.Length > parameter.Size)
 					{
-						throw new ParameterException (parameter.Name, String.Format (Resources.ParameterIsTooLong, stringValue, parameter.Size), null);
+						throw new ParameterException (parameter.Name, String.Format (Resources.ParameterIsTooLong, value, parameter.Size), null);
 					}
 				}
 			}
@@ -972,10 +970,10 @@ namespace MS.Services
 			for (i = 0; i < coll.Count; i++)
 			{
 				string val = coll[i];
-				string keyx = coll.GetKey (i);
+				string key = coll.GetKey (i);
 				// Add throws on a key already present, such as a repeated name within one
 				// collection.
-				ht.Add ((name + "." + keyx), val);
+				ht.Add ((name + "." + key), val);
 			}
 		}
 
@@ -984,8 +982,8 @@ namespace MS.Services
 			foreach (DictionaryEntry entry in coll)
 			{
 				string val = entry.Value == null ? "" : entry.Value.ToString ();
-				string keyx = entry.Key.ToString ();
-				ht.Add ((name + "." + keyx), val);
+				string key = entry.Key.ToString ();
+				ht.Add ((name + "." + key), val);
 			}
 		}
 
@@ -994,16 +992,16 @@ namespace MS.Services
 			foreach (DictionaryEntry entry in coll)
 			{
 				string val = entry.Value == null ? "" : entry.Value.ToString ();
-				string keyx = entry.Key.ToString ();
-				ht.Add (name + "." + keyx, val);
+				string key = entry.Key.ToString ();
+				ht.Add (name + "." + key, val);
 			}
 		}
 
 		static void AddMaskedValues (IDictionary<string, object> source, IDictionary<string, object> ht)
 		{
-			foreach (string keyx in source.Keys)
+			foreach (string key in source.Keys)
 			{
-				ht.Add (keyx, "********");
+				ht.Add (key, "********");
 			}
 		}
 

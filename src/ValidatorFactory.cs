@@ -18,9 +18,7 @@ namespace MS.Services
 
 			// The validator type must have a public constructor taking its ValidatorData; a type
 			// that does not implement IValidator also comes back as null.
-			object eval = Activator.CreateInstance(data.Type, new object[] { data });
-
-			return eval as IValidator;
+			return Activator.CreateInstance(data.Type, new object[] { data }) as IValidator;
 		}
 	}
 }

@@ -96,8 +96,7 @@ namespace MS.Services.Compilers
 			}
 
 			// Retrieve the compiled assembly
-			Assembly da = cr.CompiledAssembly;
-			return da;
+			return cr.CompiledAssembly;
 		}
 
 		public static string CheckCompile(IDotNetCodeData data, string code)
