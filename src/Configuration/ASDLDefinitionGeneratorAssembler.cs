@@ -14,8 +14,7 @@ namespace MS.Services.Configuration
 		public IDefinitionGenerator Assemble(IBuilderContext context, DefinitionGeneratorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
 			ASDLDefinitionGeneratorData data = (ASDLDefinitionGeneratorData)objectConfiguration;
-			IDefinitionGenerator definitionGenerator = new ASDLDefinitionGenerator(data);
-			return definitionGenerator;
+			return new ASDLDefinitionGenerator(data);
 		}
 	}
 } // end namespace

@@ -121,9 +121,7 @@ namespace MS.Services.Configuration
 		{
 			// The cast throws when the configuration entry is of another type.
 			DatabaseValidatorData castedObjectConfiguration = (DatabaseValidatorData)objectConfiguration;
-			IValidator validator = new DatabaseValidator(castedObjectConfiguration);
-
-			return validator;
+			return new DatabaseValidator(castedObjectConfiguration);
 		}
 	}
 }

@@ -142,8 +142,7 @@ namespace MS.Services.Configuration
 		{
 			// The cast throws when the configuration entry is of another type.
 			DotNetScriptValidatorData castedObjectConfiguration = (DotNetScriptValidatorData)objectConfiguration;
-			IValidator validator = new DotNetScriptValidator(castedObjectConfiguration);
-			return validator;
+			return new DotNetScriptValidator(castedObjectConfiguration);
 		}
 	}
 }

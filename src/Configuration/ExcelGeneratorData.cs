@@ -81,8 +81,7 @@ namespace MS.Services.Configuration
             // The assembler is picked through AssemblerAttribute on ExcelGeneratorData, so the
             // cast holds only for configuration of that type.
             ExcelGeneratorData config = (ExcelGeneratorData)objectConfiguration;
-            IGenerator generator = new MS.Services.Generators.ExcelGenerator(config);
-            return generator;
+            return new MS.Services.Generators.ExcelGenerator(config);
         }
 
     }

@@ -68,8 +68,7 @@ namespace MS.Services.Configuration
 		public IDefinitionGenerator Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, DefinitionGeneratorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
 			HELPDefinitionGeneratorData data = (HELPDefinitionGeneratorData) objectConfiguration;
-			IDefinitionGenerator generator = new HELPDefinitionGenerator(data);
-			return generator;
+			return new HELPDefinitionGenerator(data);
 		}
 	}	
 }

@@ -68,8 +68,7 @@ namespace MS.Services.Configuration
 		public IDefinitionGenerator Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, DefinitionGeneratorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
 			JSDLDefinitionGeneratorData data = (JSDLDefinitionGeneratorData) objectConfiguration;
-			IDefinitionGenerator generator = new JSDLDefinitionGenerator(data);
-			return generator;
+			return new JSDLDefinitionGenerator(data);
 		}
 	}	
 }

@@ -123,8 +123,7 @@ namespace MS.Services.Configuration
 		public IGenerator Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, GeneratorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
 			JSONGeneratorData data = (JSONGeneratorData) objectConfiguration;
-			IGenerator generator = new JSONGenerator(data);
-			return generator;
+			return new JSONGenerator(data);
 		}
 	}	
 }

@@ -105,9 +105,7 @@ namespace MS.Services.Configuration
 			// The cast fails for any configuration that is not a ListValidatorData, which the
 			// Assembler attribute on that type keeps from happening.
 			ListValidatorData configData = (ListValidatorData)objectConfiguration;
-			IValidator validator = new MS.Services.Validators.ListValidator(configData);
-
-			return validator;
+			return new MS.Services.Validators.ListValidator(configData);
 		}
 	}
 }

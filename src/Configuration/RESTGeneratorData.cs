@@ -104,9 +104,7 @@ namespace MS.Services.Configuration
 		{
 			RESTGeneratorData config = (RESTGeneratorData)objectConfiguration;			
 			
-			IGenerator generator = new RESTGenerator(config);
-
-			return generator;
+			return new RESTGenerator(config);
 		}
 		#endregion
 	}

@@ -362,9 +362,7 @@ namespace MS.Services.Configuration
         {
             // The cast throws when the configuration entry is of another type.
             RSSGeneratorData castedObjectConfiguration = (RSSGeneratorData)objectConfiguration;
-            IGenerator generator = new RSSGenerator(castedObjectConfiguration);
-
-            return generator;
+            return new RSSGenerator(castedObjectConfiguration);
         }
     }
 }

@@ -96,8 +96,7 @@ namespace MS.Services.Configuration
             // cast holds for configuration built through the attribute.
             RegExpValidatorData validatorData = (RegExpValidatorData)objectConfiguration;
 
-			IValidator validator = new RegExpValidator(validatorData);
-            return validator;
+            return new RegExpValidator(validatorData);
         }
     }
 }

@@ -17,11 +17,10 @@ namespace MS.Services.Configuration
         public IValidator Assemble(IBuilderContext context, ValidatorData objectConfiguration,
             IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
-            SQLValidatorData dtd = (SQLValidatorData)objectConfiguration;
+            SQLValidatorData data = (SQLValidatorData)objectConfiguration;
 
             // Each call builds a new validator from the configuration object.
-            IValidator sr = new SQLValidator(dtd);
-			return sr;
+            return new SQLValidator(data);
 		}
 	}
 }

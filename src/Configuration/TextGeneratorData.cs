@@ -99,9 +99,8 @@ namespace MS.Services.Configuration {
    public class TextGeneratorAssembler: Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder.IAssembler<IGenerator, GeneratorData> {
 		public IGenerator Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, GeneratorData objectConfiguration, IConfigurationSource configurationSource, Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder.ConfigurationReflectionCache reflectionCache) {
 			// Throws an InvalidCastException if the configuration isn't TextGeneratorData.
-			TextGeneratorData cobj = (TextGeneratorData)objectConfiguration;
-         IGenerator i = new TextGenerator(cobj);
-         return i;
+			TextGeneratorData data = (TextGeneratorData)objectConfiguration;
+			return new TextGenerator(data);
 		}
 	}
 }

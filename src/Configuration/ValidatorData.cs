@@ -111,8 +111,7 @@ namespace MS.Services.Configuration {
 		/// <param name="reflectionCache">The reflection cache built out of <paramref name="objectConfiguration"/>.</param>
 		public IValidator Assemble(IBuilderContext context, ValidatorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache) {
 			MinMaxValidatorData data = (MinMaxValidatorData)objectConfiguration;
-			IValidator output = new Validators.MinMaxValidator(data);
-			return output;
+			return new Validators.MinMaxValidator(data);
 		}
 		#endregion
 	}

@@ -17,11 +17,10 @@ namespace MS.Services.Configuration
         public IDefinitionGenerator Assemble(IBuilderContext context, DefinitionGeneratorData objectConfiguration,
             IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
         {
-            WSDLDefinitionGeneratorData dgd = (WSDLDefinitionGeneratorData)objectConfiguration;
+            WSDLDefinitionGeneratorData data = (WSDLDefinitionGeneratorData)objectConfiguration;
 
-            // Each call builds a new generator, which takes its MIME type from dgd.
-            IDefinitionGenerator generator = new WSDLDefinitionGenerator(dgd);
-            return generator;
+            // Each call builds a new generator, which takes its MIME type from data.
+            return new WSDLDefinitionGenerator(data);
         }
     }
 }

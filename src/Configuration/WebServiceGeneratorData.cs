@@ -94,9 +94,7 @@ namespace MS.Services.Configuration
             // WebServiceGeneratorData.
             WebServiceGeneratorData config = (WebServiceGeneratorData)objectConfiguration;
 
-            IGenerator generator = new MS.Services.Generators.WebServiceGenerator(config);
-
-            return generator;
+            return new MS.Services.Generators.WebServiceGenerator(config);
         }
 
     }

@@ -111,8 +111,7 @@ namespace MS.Services.Configuration
             // The cast holds because this assembler is reached only through the AssemblerAttribute
             // on XMLRPCGeneratorData.
             XMLRPCGeneratorData config = (XMLRPCGeneratorData)objectConfiguration;
-            IGenerator generator = new MS.Services.Generators.XMLRPCGenerator(config);
-            return generator;
+            return new MS.Services.Generators.XMLRPCGenerator(config);
         }
 
     }

@@ -148,8 +148,7 @@ namespace MS.Services.Configuration
 		{
 			// The cast throws when the configuration entry is of another type.
 			XMLValidatorData castedObjectConfiguration = (XMLValidatorData)objectConfiguration;
-			IValidator validator = new XMLValidator(castedObjectConfiguration);
-			return validator;
+			return new XMLValidator(castedObjectConfiguration);
 		}
 	}
 }

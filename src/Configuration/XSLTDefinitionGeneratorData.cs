@@ -81,9 +81,7 @@ namespace MS.Services.Configuration
         {
             XSLTDefinitionGeneratorData config = (XSLTDefinitionGeneratorData)objectConfiguration;
 
-            IDefinitionGenerator generator = new MS.Services.DefinitionGenerators.XSLTDefinitionGenerator(config);
-
-            return generator;
+            return new MS.Services.DefinitionGenerators.XSLTDefinitionGenerator(config);
         }
 
     }

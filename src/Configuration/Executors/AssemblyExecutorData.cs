@@ -38,9 +38,8 @@ namespace MS.Services.Configuration.Executors {
 	public class AssemblyExecutorAssembler: Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder.IAssembler<IExecutor, ExecutorData> {
 		public IExecutor Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, ExecutorData objectConfiguration, IConfigurationSource configurationSource, Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder.ConfigurationReflectionCache reflectionCache) {
 			// The cast throws if the attribute is applied to some other configuration type.
-			AssemblyExecutorData cobj = (AssemblyExecutorData)objectConfiguration;
-         IExecutor i = new AssemblyExecutor(cobj);
-         return i;
+			AssemblyExecutorData data = (AssemblyExecutorData)objectConfiguration;
+			return new AssemblyExecutor(data);
 		}
 	}
 }

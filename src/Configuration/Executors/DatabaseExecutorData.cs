@@ -40,9 +40,7 @@ namespace MS.Services.Configuration.Executors
 		public IExecutor Assemble(IBuilderContext context, ExecutorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
 			DatabaseExecutorData configuration = (DatabaseExecutorData)objectConfiguration;
-			IExecutor executor = new MS.Services.Executors.DatabaseExecutor(configuration);
-
-			return executor;
+			return new MS.Services.Executors.DatabaseExecutor(configuration);
 		}
 	}
 }

@@ -67,9 +67,7 @@ namespace MS.Services.Configuration.Executors
             DotNetScriptExecutorData data = (DotNetScriptExecutorData)objectConfiguration;
 
             // Every Assemble call creates a new executor.
-            IExecutor executStep = new MS.Services.Executors.DotNetScriptExecutor(data);
-
-            return executStep;
+            return new MS.Services.Executors.DotNetScriptExecutor(data);
         }
     }
 }

@@ -17,8 +17,7 @@ namespace MS.Services.Configuration.Executors
 		public IExecutor Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, ExecutorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
 			FileExecutorData data = (FileExecutorData) objectConfiguration;
-			IExecutor executor = new FileExecutor(data);
-			return executor;
+			return new FileExecutor(data);
 		}
 
 	}

@@ -16,9 +16,7 @@ namespace MS.Services.Configuration.Executors
         {
             IronPythonExecutorData data = (IronPythonExecutorData)objectConfiguration;
 
-            IExecutor ret = new MS.Services.Executors.IronPythonExecutor(data);
-
-            return ret;
+            return new MS.Services.Executors.IronPythonExecutor(data);
         }
 
         #endregion        

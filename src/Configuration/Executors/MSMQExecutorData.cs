@@ -134,8 +134,7 @@ namespace MS.Services.Configuration.Executors
             // The constructor validates the format name, so an empty or missing name fails here
             // with ConfigurationErrorsException.
             MSMQExecutorData msmqExecutorData = (MSMQExecutorData)objectConfiguration;
-            IExecutor MSMQExecutor = new MSMQExecutor(msmqExecutorData);
-            return MSMQExecutor;
+            return new MSMQExecutor(msmqExecutorData);
         }
     }
 }

@@ -14,9 +14,7 @@ namespace MS.Services.Configuration.Executors
         /// </summary>
         public IExecutor Assemble(IBuilderContext context, ExecutorData objectConfiguration, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
         {
-            IExecutor ret = new MS.Services.Executors.NullExecutor(null);
-
-            return ret;
+            return new MS.Services.Executors.NullExecutor(null);
         }
 
         #endregion

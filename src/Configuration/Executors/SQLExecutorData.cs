@@ -38,9 +38,8 @@ namespace MS.Services.Configuration.Executors {
 	public class SQLExecutorAssembler: Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder.IAssembler<IExecutor, ExecutorData> {
 		public IExecutor Assemble(Microsoft.Practices.ObjectBuilder2.IBuilderContext context, ExecutorData objectConfiguration, IConfigurationSource configurationSource, Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder.ConfigurationReflectionCache reflectionCache) {
 			// Throws an InvalidCastException if the configuration isn't SQLExecutorData.
-			SQLExecutorData cobj = (SQLExecutorData)objectConfiguration;
-         IExecutor i = new SQLExecutor(cobj);
-         return i;
+			SQLExecutorData data = (SQLExecutorData)objectConfiguration;
+			return new SQLExecutor(data);
 		}
 	}
 }

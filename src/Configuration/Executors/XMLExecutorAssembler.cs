@@ -17,11 +17,10 @@ namespace MS.Services.Configuration.Executors
         public IExecutor Assemble(IBuilderContext context, ExecutorData objectConfiguration,
             IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
-            XMLExecutorData fdd = (XMLExecutorData)objectConfiguration;
+            XMLExecutorData data = (XMLExecutorData)objectConfiguration;
 
             // Each call builds a new executor from the configuration object.
-            IExecutor file = new XMLExecutor(fdd);
-            return file;
+            return new XMLExecutor(data);
 		}
 	}
 }

@@ -16,9 +16,7 @@ namespace MS.Services.Configuration.Shields
         {
             DatabaseShieldData data = (DatabaseShieldData)objectConfiguration;
 
-            IShield ret = new MS.Services.Shields.DatabaseShield(data);
-
-            return ret;
+            return new MS.Services.Shields.DatabaseShield(data);
         }
 
         #endregion

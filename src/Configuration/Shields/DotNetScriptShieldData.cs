@@ -103,9 +103,7 @@ namespace MS.Services.Configuration.Shields
 			// The Assembler attribute on DotNetScriptShieldData sends only that type here, so the
 			// cast holds.
 			DotNetScriptShieldData configData = (DotNetScriptShieldData)objectConfiguration;
-			IShield shield = new MS.Services.Shields.DotNetScriptShield(configData);
-
-			return shield;
+			return new MS.Services.Shields.DotNetScriptShield(configData);
 		}
 	}
 }

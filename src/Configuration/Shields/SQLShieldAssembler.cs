@@ -18,11 +18,10 @@ namespace MS.Services.Configuration.Shields
         public IShield Assemble(IBuilderContext context, ShieldData objectConfiguration,
             IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
 		{
-            SQLShieldData dtd = (SQLShieldData)objectConfiguration;
+            SQLShieldData data = (SQLShieldData)objectConfiguration;
 
             // Each call builds a new shield from the same configuration object.
-            IShield sr = new SQLShield(dtd);
-			return sr;
+            return new SQLShield(data);
 		}
 	}
 }
