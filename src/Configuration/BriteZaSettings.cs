@@ -22,7 +22,7 @@ namespace MS.Services.Configuration
         private const string securityURLProperty = "securityURL";
         private const string defaultServiceNameProperty = "defaultServiceName";
         private const string enableCompressionProperty = "enableCompression";
-        private const string CacheNameProperty = "cacheName";
+        private const string cacheNameProperty = "cacheName";
         private const string symmetricEncryptionProperty = "encryptionName";
         private const string serviceProvidersProperty = "serviceProviders";
         private const string shieldsProperty = "shields";
@@ -89,11 +89,11 @@ namespace MS.Services.Configuration
         /// <summary>
         /// Specifies the cache to use
         /// </summary>
-        [ConfigurationProperty(CacheNameProperty, IsRequired = true)]
+        [ConfigurationProperty(cacheNameProperty, IsRequired = true)]
         public string CacheName
         {
-            get { return (string)base[CacheNameProperty]; }
-            set { base[CacheNameProperty] = value; }
+            get { return (string)base[cacheNameProperty]; }
+            set { base[cacheNameProperty] = value; }
         }
 
         /// <summary>
@@ -144,8 +144,8 @@ namespace MS.Services.Configuration
                     var name = sourceShieldData.Name;
                     fields.Push(name);
 
-                    ShieldData targetShielData = targetSettings.Shields.Get(name);
-                    if (targetShielData == null)
+                    ShieldData targetShieldData = targetSettings.Shields.Get(name);
+                    if (targetShieldData == null)
                         compareItems.Add(new MSCompareItem(CompareType.ShieldData, CompareAction.New, ComparePriority.Warning, fields));
 
                     fields.Pop();
@@ -159,7 +159,7 @@ namespace MS.Services.Configuration
                     if (shieldData == null)
                         compareItems.Add(new MSCompareItem(CompareType.ShieldData, CompareAction.Remove, ComparePriority.Warning, fields));
                     else
-                        compareItems.AddRange(((IMSComparable)shieldData).Compare(targetShieldData, fields));
+                        compareItems.AddRange(shieldData.Compare(targetShieldData, fields));
 
                     fields.Pop();
                 });
@@ -185,7 +185,7 @@ namespace MS.Services.Configuration
                     if (serviceData == null)
                         compareItems.Add(new MSCompareItem(CompareType.ServiceProviderData, CompareAction.Remove, ComparePriority.Blocking, fields));
                     else
-                        compareItems.AddRange(((IMSComparable)serviceData).Compare(targetServiceData, fields));
+                        compareItems.AddRange(serviceData.Compare(targetServiceData, fields));
 
                     fields.Pop();
                 }

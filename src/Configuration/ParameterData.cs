@@ -177,7 +177,7 @@ namespace MS.Services.Configuration
                     if (sourceValidatorData == null)
                         items.Add(new MSCompareItem(CompareType.ValidatorData, CompareAction.Remove, ComparePriority.Warning, fields));
                     else
-                        items.AddRange((sourceValidatorData as IMSComparable).Compare(targetValidatorData, fields));
+                        items.AddRange(sourceValidatorData.Compare(targetValidatorData, fields));
 
                     fields.Pop();
                 });

@@ -66,19 +66,19 @@ namespace MS.Services.Configuration
         {
             List<MSCompareItem> list = new List<MSCompareItem>();
 
-            RESTGeneratorData ggData = data as RESTGeneratorData;
+            RESTGeneratorData target = data as RESTGeneratorData;
 
-            if (this.DescriptionUrl != ggData.DescriptionUrl)
+            if (this.DescriptionUrl != target.DescriptionUrl)
             {
-                fields.Push("descUrl");
-                list.Add(new MSCompareItem(CompareType.GeneratorData, ComparePriority.Info, fields, ggData.DescriptionUrl.ToString(), this.DescriptionUrl.ToString()));
+                fields.Push(descUrlProperty);
+                list.Add(new MSCompareItem(CompareType.GeneratorData, ComparePriority.Info, fields, target.DescriptionUrl.ToString(), this.DescriptionUrl.ToString()));
                 fields.Pop();
             }
 
-            if (this.XsltManagerName != ggData.XsltManagerName)
+            if (this.XsltManagerName != target.XsltManagerName)
             {
-                fields.Push("xsltManagerName");
-                list.Add(new MSCompareItem(CompareType.GeneratorData, ComparePriority.Info, fields, ggData.XsltManagerName.ToString(), this.XsltManagerName.ToString()));
+                fields.Push(xsltManagerNameProperty);
+                list.Add(new MSCompareItem(CompareType.GeneratorData, ComparePriority.Info, fields, target.XsltManagerName.ToString(), this.XsltManagerName.ToString()));
                 fields.Pop();
             }
 

@@ -252,19 +252,19 @@ namespace MS.Services.Configuration
 				// The name stays pushed through both branches and is popped once at the end of the
 				// loop.
 				fields.Push(name);
-				NameValueData targetFieldData = this.FieldMappings.Get(name);
+				NameValueData sourceFieldData = this.FieldMappings.Get(name);
 				// A mapping found only in the other entry is reported as Removed.
-				if (targetFieldData == null)
+				if (sourceFieldData == null)
 				{
 					retList.Add(new MSCompareItem(CompareType.RSSFieldMappingData, CompareAction.Remove,
 						ComparePriority.Warning, fields));
 				}
-				else if (targetFieldData.Value != fieldData.Value)
+				else if (sourceFieldData.Value != fieldData.Value)
 				{
 					// A mapping whose value changed is reported only as Info, unlike added or
 					// removed mappings.
 					retList.Add(new MSCompareItem(CompareType.RSSFieldMappingData, ComparePriority.Info,
-						fields, fieldData.Value, targetFieldData.Value));
+						fields, fieldData.Value, sourceFieldData.Value));
 				}
 				fields.Pop();
 			}

@@ -18,7 +18,7 @@ namespace MS.Services.Configuration
 		/// Config attribute names, also used as the field paths in Compare.
 		/// </summary>
 		private const string connectionStringNameProperty = "connectionStringName";
-		private const string storedProcedureNameProperty = "sql";
+		private const string sqlStatementProperty = "sql";
 
         #endregion
 
@@ -52,11 +52,11 @@ namespace MS.Services.Configuration
 			set { base[connectionStringNameProperty] = value; }
 		}
 
-		[ConfigurationPropertyAttribute(storedProcedureNameProperty, IsRequired=true)]
+		[ConfigurationPropertyAttribute(sqlStatementProperty, IsRequired=true)]
 		public string SQLStatement
 		{
-            get { return ((string)(base[storedProcedureNameProperty])); }
-			set { base[storedProcedureNameProperty] = value; }
+            get { return ((string)(base[sqlStatementProperty])); }
+			set { base[sqlStatementProperty] = value; }
 		}
 
         #endregion
@@ -68,26 +68,26 @@ namespace MS.Services.Configuration
         /// </summary>
         public override List<MSCompareItem> Compare(object data, Stack<string> fields)
         {
-            var top = base.Compare(data, fields);
-            var wsd = data as SQLValidatorData;
+            var items = base.Compare(data, fields);
+            var target = data as SQLValidatorData;
             // The other side's value goes in first and this instance's second in each item.
-            if (ConnectionStringName != wsd.ConnectionStringName)
+            if (ConnectionStringName != target.ConnectionStringName)
             {
                 // The property name is pushed only for the duration of the item, leaving the
                 // caller's path stack unchanged.
                 fields.Push(connectionStringNameProperty);
-                top.Add(new MSCompareItem(CompareType.ValidatorData, ComparePriority.Warning, fields, wsd.ConnectionStringName, ConnectionStringName));
+                items.Add(new MSCompareItem(CompareType.ValidatorData, ComparePriority.Warning, fields, target.ConnectionStringName, ConnectionStringName));
                 fields.Pop();
             }
 
-            if (SQLStatement != wsd.SQLStatement)
+            if (SQLStatement != target.SQLStatement)
             {
-                fields.Push(storedProcedureNameProperty);
-                top.Add(new MSCompareItem(CompareType.ValidatorData, ComparePriority.Warning, fields, wsd.SQLStatement, SQLStatement));
+                fields.Push(sqlStatementProperty);
+                items.Add(new MSCompareItem(CompareType.ValidatorData, ComparePriority.Warning, fields, target.SQLStatement, SQLStatement));
                 fields.Pop();
             }
 
-            return top;
+            return items;
         }
 
         #endregion

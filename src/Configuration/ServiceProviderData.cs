@@ -192,7 +192,7 @@ namespace MS.Services.Configuration
 					if (ad == null)
 						result.Add(new MSCompareItem(CompareType.AtomData, CompareAction.Remove, ComparePriority.Blocking, fields));
 					else
-						result.AddRange(((IMSComparable)ad).Compare(newAd, fields));
+						result.AddRange(ad.Compare(newAd, fields));
 
 					fields.Pop();
 				}

@@ -78,7 +78,7 @@ namespace MS.Services.Configuration
         /// </summary>
         public List<MSCompareItem> Compare(object data, Stack<string> fields)
         {
-            List<MSCompareItem> l = new List<MSCompareItem>();
+            List<MSCompareItem> items = new List<MSCompareItem>();
             if (data is ShieldParameterData)
             {
                 ShieldParameterData target = data as ShieldParameterData;
@@ -86,12 +86,12 @@ namespace MS.Services.Configuration
                 {
                     // Push and pop leave the caller's path stack as it was.
                     fields.Push(parameterParamNameProperty);
-                    l.Add(new MSCompareItem(CompareType.ShieldParameterData, ComparePriority.Info, fields,
+                    items.Add(new MSCompareItem(CompareType.ShieldParameterData, ComparePriority.Info, fields,
                         target.ParameterName, this.ParameterName));
                     fields.Pop();
                 }
             }
-            return l;
+            return items;
         }
 
         #endregion

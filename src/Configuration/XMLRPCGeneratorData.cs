@@ -17,7 +17,7 @@ namespace MS.Services.Configuration
     public class XMLRPCGeneratorData : GeneratorData, IMSComparable
     {
         private const string indentationProperty = "indentation";
-        private const string intTypeStringProperty = "intType";
+        private const string intTypeProperty = "intType";
         /// <summary>
         /// Required constructor
         /// </summary>
@@ -75,21 +75,20 @@ namespace MS.Services.Configuration
         /// <summary>
         /// Gets or sets the value of the intType attribute.
         /// </summary>
-        [ConfigurationProperty(intTypeStringProperty, IsRequired = true)]
-        public XMLRPCIntType IntTypeString
+        [ConfigurationProperty(intTypeProperty, IsRequired = true)]
+        public XMLRPCIntType IntType
         {
-            get { return (XMLRPCIntType)this[intTypeStringProperty]; }
-            set { this[intTypeStringProperty] = value; }
+            get { return (XMLRPCIntType)this[intTypeProperty]; }
+            set { this[intTypeProperty] = value; }
         }
 
         /// <summary>
-        /// Always reports no differences, so changes to Indentation or IntTypeString are not listed
+        /// Always reports no differences, so changes to Indentation or IntType are not listed
         /// when configurations are compared.
         /// </summary>
         public override List<MSCompareItem> Compare(object data, Stack<string> fields)
         {
-            List<MSCompareItem> result = new List<MSCompareItem>();
-            return result;
+            return new List<MSCompareItem>();
         }
     }
     /// <summary>

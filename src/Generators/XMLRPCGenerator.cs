@@ -31,7 +31,7 @@ namespace MS.Services.Generators
 			// the next line.
 			XMLRPCGeneratorData data = generatorData as XMLRPCGeneratorData;
             this.indentation = data.Indentation;
-            this.intType = data.IntTypeString;
+            this.intType = data.IntType;
 
             this.extension = data.Extension;
             this.mimeType = data.MimeType;

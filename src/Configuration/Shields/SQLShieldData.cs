@@ -19,7 +19,7 @@ namespace MS.Services.Configuration.Shields
 		/// renaming one changes both the config schema and the reported paths.
 		/// </summary>
 		private const string connectionStringNameProperty = "connectionStringName";
-		private const string storedProcedureNameProperty = "sql";
+		private const string sqlStatementProperty = "sql";
 
         #endregion
 
@@ -53,11 +53,11 @@ namespace MS.Services.Configuration.Shields
 			set { base[connectionStringNameProperty] = value; }
 		}
 
-		[ConfigurationPropertyAttribute(storedProcedureNameProperty, IsRequired=true)]
+		[ConfigurationPropertyAttribute(sqlStatementProperty, IsRequired=true)]
 		public string SQLStatement
 		{
-            get { return ((string)(base[storedProcedureNameProperty])); }
-			set { base[storedProcedureNameProperty] = value; }
+            get { return ((string)(base[sqlStatementProperty])); }
+			set { base[sqlStatementProperty] = value; }
 		}
 
         #endregion
@@ -70,30 +70,30 @@ namespace MS.Services.Configuration.Shields
         /// </summary>
         public override List<MSCompareItem> Compare(object data, Stack<string> fields)
         {
-            var top = base.Compare(data, fields);
-            var wsd = data as SQLShieldData;
+            var items = base.Compare(data, fields);
+            var target = data as SQLShieldData;
             // A shield of another type, or none, has only the base comparison.
-            if (wsd == null)
-                return top;
-            // wsd is the other side of the comparison; its value goes in first and this instance's
+            if (target == null)
+                return items;
+            // target is the other side of the comparison; its value goes in first and this instance's
             // second in each item.
-            if (ConnectionStringName != wsd.ConnectionStringName)
+            if (ConnectionStringName != target.ConnectionStringName)
             {
                 // The property name is pushed only while the item is built, so each item records
                 // its full path and the stack is left unchanged for the caller.
                 fields.Push(connectionStringNameProperty);
-                top.Add(new MSCompareItem(CompareType.ShieldData, ComparePriority.Info, fields, wsd.ConnectionStringName, ConnectionStringName));
+                items.Add(new MSCompareItem(CompareType.ShieldData, ComparePriority.Info, fields, target.ConnectionStringName, ConnectionStringName));
                 fields.Pop();
             }
 
-            if (SQLStatement != wsd.SQLStatement)
+            if (SQLStatement != target.SQLStatement)
             {
-                fields.Push(storedProcedureNameProperty);
-                top.Add(new MSCompareItem(CompareType.ShieldData, ComparePriority.Info, fields, wsd.SQLStatement, SQLStatement));
+                fields.Push(sqlStatementProperty);
+                items.Add(new MSCompareItem(CompareType.ShieldData, ComparePriority.Info, fields, target.SQLStatement, SQLStatement));
                 fields.Pop();
             }
 
-            return top;
+            return items;
         }
 
         #endregion
