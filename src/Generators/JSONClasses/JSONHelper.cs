@@ -51,10 +51,10 @@ namespace MS.Services.Generators.JSONClasses
 			// NextResult moves on. The reader must not have been advanced past its first result.
 			do
 			{
-				int os = reader.FieldCount;
+				int fieldCount = reader.FieldCount;
 				writer.WriteStartObject();
 				writer.WriteStartArray("Fields");
-				for(int i=0; i<os; i++)
+				for(int i=0; i<fieldCount; i++)
 				{
 					writer.WriteValue(reader.GetName(i));
 				}
@@ -69,7 +69,7 @@ namespace MS.Services.Generators.JSONClasses
 					// the values written so far, and its message goes to the Errors array.
 					try
 					{
-						for(int i = 0; i < os; i++)
+						for(int i = 0; i < fieldCount; i++)
 						{
 							
 							if(reader.IsDBNull(i))

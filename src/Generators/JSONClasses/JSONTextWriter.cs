@@ -187,17 +187,17 @@ namespace MS.Services.Generators.JSONClasses
         #region Values
         public void WriteValue(bool value)
         {
-            WriteV(value ? "true" : "false");
+            WriteElement(value ? "true" : "false");
         }
 
         public void WriteValue(int value)
         {
-            WriteV(value.ToString());
+            WriteElement(value.ToString());
         }
 
         public void WriteValue(System.DateTime value)
         {
-            WriteV(JSONUtility.GetDateString(value));
+            WriteElement(JSONUtility.GetDateString(value));
         }
 
         /// <summary>
@@ -205,12 +205,12 @@ namespace MS.Services.Generators.JSONClasses
         /// </summary>
         public void WriteValue(double value)
         {
-            WriteV(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            WriteElement(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public void WriteValue(string value)
         {
-            WriteV(JSONUtility.Enquote(value));
+            WriteElement(JSONUtility.Enquote(value));
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace MS.Services.Generators.JSONClasses
         /// </summary>
         public void WriteRawElement(string value)
         {
-            WriteV(value);
+            WriteElement(value);
         }
 
         /// <summary>
@@ -239,22 +239,22 @@ namespace MS.Services.Generators.JSONClasses
         #region Properties
         public void WriteProperty(string name, bool value)
         {
-            WriteP(name, value ? "true" : "false");
+            WriteNamedValue(name, value ? "true" : "false");
         }
 
         public void WriteProperty(string name, int value)
         {
-            WriteP(name, value.ToString());
+            WriteNamedValue(name, value.ToString());
         }
 
         public void WriteProperty(string name, System.DateTime value)
         {
-            WriteP(name, JSONUtility.GetDateString(value));
+            WriteNamedValue(name, JSONUtility.GetDateString(value));
         }
 
         public void WriteProperty(string name, double value)
         {
-            WriteP(name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            WriteNamedValue(name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace MS.Services.Generators.JSONClasses
         /// </summary>
         public void WriteProperty(string name, string value)
         {
-            WriteP(name, (value == null) ? "null" : JSONUtility.Enquote(value));
+            WriteNamedValue(name, (value == null) ? "null" : JSONUtility.Enquote(value));
         }
         #endregion
 
@@ -278,8 +278,8 @@ namespace MS.Services.Generators.JSONClasses
         /// </summary>
         public void WriteFunction(string name, string value)
         {
-            string l = (indent) ? "\r\n\t" + indentString : "";
-            WriteP(name, (value == null) ? "null" : l + value + l);
+            string lineBreak = (indent) ? "\r\n\t" + indentString : "";
+            WriteNamedValue(name, (value == null) ? "null" : lineBreak + value + lineBreak);
         }
         #endregion
 
@@ -295,7 +295,7 @@ namespace MS.Services.Generators.JSONClasses
         /// </summary>
         private void WriteStart(string name, string type)
         {
-            WriteN(name);
+            WriteName(name);
             if (indent)
             {
                 IncrementIndent();
@@ -327,7 +327,7 @@ namespace MS.Services.Generators.JSONClasses
             firstElement = false;
         }
 
-        private void WriteV(string value)
+        private void WriteElement(string value)
         {
             if (!firstElement)
                 writer.Write(",");
@@ -336,16 +336,16 @@ namespace MS.Services.Generators.JSONClasses
             writer.Write(value);
         }
 
-        private void WriteP(string name, string value)
+        private void WriteNamedValue(string name, string value)
         {
-            WriteN(name);
+            WriteName(name);
             writer.Write(value);
         }
 
         /// <summary>
         /// With an empty name only the comma is written, which lets array elements reuse this path.
         /// </summary>
-        private void WriteN(string name)
+        private void WriteName(string name)
         {
             if (!firstElement)
                 writer.Write(",");
