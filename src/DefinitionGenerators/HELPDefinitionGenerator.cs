@@ -94,15 +94,14 @@ blockquote {margin-top:0px;margin-left:0px;margin-right:0px;margin-bottom:0px;pa
          w.Append("<br>");
 
          w.Append("<b>Supported file formats:</b> ");
-         // Despite its name, this flag becomes true once the first name has been written, so the
-         // comma separator only goes before the second and later names.
-         bool first = false;
+         // The comma separator only goes before the second and later names.
+         bool nameWritten = false;
 			foreach(GeneratorData gd in atom.Generators) {
-            if(first) {
+            if(nameWritten) {
                w.Append(", ");
             }
 				w.Append(gd.Name);
-            first = true;
+            nameWritten = true;
          }
          w.Append("<br></font></small>");
 

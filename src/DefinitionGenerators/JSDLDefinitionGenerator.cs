@@ -72,15 +72,15 @@ namespace MS.Services.DefinitionGenerators
             // The trailing comma is only added when parameters exist, so the async signature is
             // "a,b, asyncResult" or just "asyncResult".
             string commaParameterList = (parameterList.Length > 0) ? (parameterList + ", ") : "";
-            string paramters = GetJSDLRequestParameters(list, data.Parameters);
+            string requestParameters = GetJSDLRequestParameters(list, data.Parameters);
             // The atom was filtered on having a JSON generator, so the cast result is expected to
             // be non-null here.
             JSONGeneratorData jsonData = data.Generators.Get(Helper.ExtensionHelper.Extensions["JSON"]) as JSONGeneratorData;
             string method = jsonData.RequestMethod.ToString().ToUpper();
             // When there are no client parameters this becomes the literal '' placed in the body;
             // GetJSDLRequestParameters still declares pJr in that case.
-            if (paramters.Length == 0){
-                paramters = "''";
+            if (requestParameters.Length == 0){
+                requestParameters = "''";
             }
 
             if (sync)
@@ -90,7 +90,7 @@ namespace MS.Services.DefinitionGenerators
                 // method. Checks run before pJr is built, so a failed check returns before any
                 // request is made.
                 writer.WriteFunction(data.Name, string.Format("function({0}){{{3}{2}var o=(new X((this.UseCache)?this.Cache:null)).c(\"{1}\",\"{4}\",pJr,null,null); if('object'==typeof o)return o; else return {{'Errors':['FAIL']}};}}",
-                    parameterList, url, paramters, requiredParameters,method));
+                    parameterList, url, requestParameters, requiredParameters,method));
                 writer.WriteRaw("\r\n");
             }
 
@@ -98,7 +98,7 @@ namespace MS.Services.DefinitionGenerators
             {
                 string requiredParametersAsync = GetJSDLAsyncParameters(data.Parameters);
                 writer.WriteFunction(data.Name + "Async", string.Format("function({0}asyncResult){{{3}{2}(new X((this.UseCache)?this.Cache:null)).c(\"{1}\",\"{4}\",pJr,asyncResult,this.NotifyFunc);}}",
-                    commaParameterList, url, paramters, requiredParametersAsync,method));
+                    commaParameterList, url, requestParameters, requiredParametersAsync,method));
                 writer.WriteRaw("\r\n");
             }
         }

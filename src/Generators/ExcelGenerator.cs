@@ -179,10 +179,7 @@ namespace MS.Services.Generators
 
 		public override void WriteException(Exception ex)
 		{
-			BriteZaException msEx = null;
-
-			if (ex is BriteZaException)
-				msEx = ex as BriteZaException;
+			BriteZaException msEx = ex as BriteZaException;
 
 			WriteHeader(false);
 			writer.WriteStartElement("Worksheet");

@@ -225,8 +225,7 @@ namespace MS.Services.Generators
 			}
 			if (data is byte[])
 			{
-				var bytes = data as byte[];
-				return Convert.ToBase64String(bytes);
+				return Convert.ToBase64String((byte[]) data);
 			}
 			if (data == null)
 			{
@@ -351,13 +350,13 @@ namespace MS.Services.Generators
 
 		    var bytes = streamToTransform.ToArray();
 			var workStream = new MemoryStream(bytes);
-			var stream = XmlReader.Create(workStream);
+			var reader = XmlReader.Create(workStream);
 			var xmlWriter = XmlWriter.Create(Context.BaseStream, 
 				new XmlWriterSettings { Encoding = Context.Encoding, Indent = false, ConformanceLevel = ConformanceLevel.Auto });
 
 			try
 			{
-				xsltManager.Transform(stream, xmlWriter);
+				xsltManager.Transform(reader, xmlWriter);
 			}
 			finally
 			{

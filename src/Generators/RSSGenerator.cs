@@ -55,11 +55,6 @@ namespace MS.Services.Generators
             this.feedLink = data.FeedLink;
             this.feedTitle = data.FeedTitle;
             this.xslURL = data.XslURL;
-
-
-            this.extension = data.Extension;
-            this.mimeType = data.MimeType;
-
         }
 		#endregion
 
@@ -177,19 +172,19 @@ namespace MS.Services.Generators
                 // Only the first table becomes items and any others are ignored. A data set with
                 // no tables produces a channel with no items.
                 DataTable dt = dataSet.Tables[0];
-                int RecordCount = dt.Rows.Count;
+                int recordCount = dt.Rows.Count;
 
                 int j = 0;
                 DataRowCollection drc = dt.Rows;
 
-                for (j = 0; j < RecordCount; j++)
+                for (j = 0; j < recordCount; j++)
                 {
                     writer.WriteStartElement("item");                    
 
-                    DataRow ROW = drc[j];
+                    DataRow row = drc[j];
 
                     // try to get each field value and then write out the value.
-                    writer.WriteElementString("title", GetValue(ROW, "title"));
+                    writer.WriteElementString("title", GetValue(row, "title"));
 
                     try
                     {
@@ -199,34 +194,34 @@ namespace MS.Services.Generators
                         // fixed error text instead.
                         if (this.fieldMappings.Get("link") != null)
                         {
-                            writer.WriteElementString("link", GetValue(ROW, "link"));
+                            writer.WriteElementString("link", GetValue(row, "link"));
                         }
                         else
                         {
                             writer.WriteElementString("link", string.Format(
                                 feedLinkAds,
-                                GetValue(ROW, "guid")
+                                GetValue(row, "guid")
                                 ));
                         }
                     }
                     catch { writer.WriteElementString("link", "Error getting link!"); }
                     if (this.fieldMappings.Get("guid") != null)
                     {
-                        writer.WriteElementString("guid", GetValue(ROW, "guid"));
+                        writer.WriteElementString("guid", GetValue(row, "guid"));
                     }
                     if (this.fieldMappings.Get("category") != null)
                     {
-                        writer.WriteElementString("category", GetValue(ROW, "category"));
+                        writer.WriteElementString("category", GetValue(row, "category"));
                     }
                     if (this.fieldMappings.Get("author") != null)
                     {
-                        writer.WriteElementString("dc:creator", GetValue(ROW, "author"));
+                        writer.WriteElementString("dc:creator", GetValue(row, "author"));
                     }
                     if (this.fieldMappings.Get("date") != null)
                     {
-                        writer.WriteElementString("dc:date", GetValue(ROW, "date"));
+                        writer.WriteElementString("dc:date", GetValue(row, "date"));
                     }
-                    writer.WriteElementString("description", GetValue(ROW, "description"));
+                    writer.WriteElementString("description", GetValue(row, "description"));
 
                     writer.WriteEndElement();
                 }
@@ -240,7 +235,7 @@ namespace MS.Services.Generators
 		}
 
         /// <summary>
-        /// GetValue is a small helper function to get the value from a ROW
+        /// GetValue is a small helper function to get the value from a row
         /// based on the mappings.
         /// </summary>
         /// <param name="row">DataRow</param>

@@ -127,10 +127,10 @@ namespace MS.Services.Generators
         /// </summary>
         private void WriteTable(DataTable table)
         {
-            int cc = table.Columns.Count;
-            string[] fields = new string[cc];
+            int columnCount = table.Columns.Count;
+            string[] fields = new string[columnCount];
             int  i;
-            for(i = 0; i < cc; i++)
+            for(i = 0; i < columnCount; i++)
             {
                 fields[i] = table.Columns[i].ColumnName;
             }
@@ -144,7 +144,7 @@ namespace MS.Services.Generators
             {
                 writer.WriteStartValue();
                 writer.WriteStartArray();
-                for(int j = 0; j < cc; j++)
+                for(int j = 0; j < columnCount; j++)
                 {
                     writer.WriteStartValue();
                     writer.WriteSimpleObject(row[j]);
