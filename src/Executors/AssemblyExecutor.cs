@@ -59,9 +59,9 @@ namespace MS.Services.Executors
 			// The as cast gives null for any other ExecutorData type, and the next line then
 			// throws NullReferenceException. Configuration must therefore supply
 			// AssemblyExecutorData.
-			AssemblyExecutorData assemblyExecuorData = executorData as AssemblyExecutorData;
-			assemblyName = assemblyExecuorData.AssemblyName;
-			className = assemblyExecuorData.ClassName;
+			AssemblyExecutorData assemblyExecutorData = executorData as AssemblyExecutorData;
+			assemblyName = assemblyExecutorData.AssemblyName;
+			className = assemblyExecutorData.ClassName;
 		}
 		/// <summary>
 		/// Overridden implementation. Instantiates the command assembly, 

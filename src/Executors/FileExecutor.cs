@@ -31,34 +31,34 @@ namespace MS.Services.Executors
 
 		private string GetFileContent(IBriteZaContext context)
 		{
-			string str;
+			string filePath;
 			string content = "";
 
 			// A name holding braces is a template filled from request parameters, and the result
 			// must stay inside the folder before the first brace.
 			if (fileName.IndexOf('{') >= 0)
 			{
-				str = MS.Services.Helper.ParseParameters(context, fileName);
+				filePath = MS.Services.Helper.ParseParameters(context, fileName);
 
 				bool inFolder;
 
 				try
 				{
-					inFolder = IsWithinTemplateFolder(fileName, str);
+					inFolder = IsWithinTemplateFolder(fileName, filePath);
 				}
 				catch (Exception e)
 				{
-					throw new FileExecutorException(str, "Invalid file path.", e);
+					throw new FileExecutorException(filePath, "Invalid file path.", e);
 				}
 
 				if (!inFolder)
-					throw new FileExecutorException(str, "File is outside the configured folder.", null);
+					throw new FileExecutorException(filePath, "File is outside the configured folder.", null);
 			}
 			else
-				str = fileName;
+				filePath = fileName;
 
-			if (!File.Exists(str))
-				throw new FileExecutorException(str, "File does not exist.", null);
+			if (!File.Exists(filePath))
+				throw new FileExecutorException(filePath, "File does not exist.", null);
 
 			try
 			{
@@ -68,7 +68,7 @@ namespace MS.Services.Executors
 					// The key includes service, operation and resolved path, so one file used by
 					// two operations is cached twice; the FileDependency drops the entry when the
 					// file changes.
-					string key = string.Format("FileExecutor:{0}.{1}.{2}", CurrentService, CurrentAtom, str);
+					string key = string.Format("FileExecutor:{0}.{1}.{2}", CurrentService, CurrentAtom, filePath);
 
 					// Checks whether the cache has an item.
 					// Use the cached value.
@@ -78,23 +78,23 @@ namespace MS.Services.Executors
 					// If not, added the file content to the cache.
 					else
 					{
-						using (StreamReader reader = new StreamReader(str))
+						using (StreamReader reader = new StreamReader(filePath))
 							content = reader.ReadToEnd();
 
-						cache.Add(key, content, CacheItemPriority.Normal, null, new FileDependency(str));
+						cache.Add(key, content, CacheItemPriority.Normal, null, new FileDependency(filePath));
 
 						return content;
 					}
 				}
 				else
 				{
-					using(StreamReader stream = new StreamReader(str))
+					using(StreamReader stream = new StreamReader(filePath))
 						content = stream.ReadToEnd();
 				}
 			}
 			catch (Exception e)
 			{
-				throw new FileExecutorException(str, "Processing file.", e);
+				throw new FileExecutorException(filePath, "Processing file.", e);
 			}
 			
 			return content;
@@ -129,8 +129,8 @@ namespace MS.Services.Executors
 
 			// Content that is not written raw is wrapped in a one-row, one-column table so the
 			// generator can format it like query output.
-			DataSet testest = new DataSet();
-			DataTable table = testest.Tables.Add("Table");
+			DataSet dataSet = new DataSet();
+			DataTable table = dataSet.Tables.Add("Table");
 			table.Columns.Add("Text");
 			
 			DataRow row = table.NewRow();
@@ -144,7 +144,7 @@ namespace MS.Services.Executors
 
 			try
 			{
-				generator.WriteDetail(testest);
+				generator.WriteDetail(dataSet);
 				generator.WriteParameters();
 			}
 			catch(Exception e)

@@ -21,9 +21,9 @@ namespace MS.Services.Executors
 
         public IronPythonExecutor(ExecutorData executorData)
         {
-            var ipy = executorData as IronPythonExecutorData;
-            this.name = ipy.Name;
-            this.code = ipy.Code;
+            var data = executorData as IronPythonExecutorData;
+            this.name = data.Name;
+            this.code = data.Code;
         }
        
         public override void Execute(AtomData atom, IBriteZaContext context, IGenerator generator)
@@ -33,12 +33,12 @@ namespace MS.Services.Executors
                 // The header is written before anything that can throw, so the finally block
                 // always has a matching footer to write.
                 generator.WriteHeader(true);
-                var cm = CacheFactory.GetCacheManager(this.CurrentCache);
+                var cache = CacheFactory.GetCacheManager(this.CurrentCache);
 
                 string key = string.Format("Python:{0}.{1}.{2}", this.CurrentService, this.CurrentAtom, this.name);
 
                 API.PythonEngine engine;
-                if (!cm.Contains(key))
+                if (!cache.Contains(key))
                 {
                     // Setup happens only when the engine is new; the runtime directory and the
                     // assembly of atom's type are made available to scripts.
@@ -50,11 +50,11 @@ namespace MS.Services.Executors
                     // atom is bound only when the engine is created, so cached engines keep the
                     // atom object seen on first use.
                     engine.SetVariable("atom", atom);
-                    cm.Add(key, engine);
+                    cache.Add(key, engine);
                 }
                 else
                 {
-                    engine = cm[key] as API.PythonEngine;
+                    engine = cache[key] as API.PythonEngine;
                 }
 
                 // context and generator change per request and are rebound before every run; the

@@ -57,18 +57,18 @@ namespace MS.Services.Shields
         public override void Protect(string[][] parameters, string serviceName, string atomName,
             string shieldName, string cacheName, IBriteZaContext context)
         {
-            StringDictionary sd = new StringDictionary();
+            StringDictionary values = new StringDictionary();
 
             for (int i = 0; i < parameters.Length; i++)
             {
-                sd.Add(parameters[i][0], parameters[i][1]);
+                values.Add(parameters[i][0], parameters[i][1]);
             }
             // Any failure, including compilation, is wrapped in ShieldException naming the shield
             // and atom.
             try
             {
                 IScriptShield shield = GetScriptShield(serviceName, atomName, shieldName, cacheName);
-                shield.Protect(sd, context);
+                shield.Protect(values, context);
             }
             catch (Exception ex)
             {
@@ -86,8 +86,7 @@ namespace MS.Services.Shields
             Type type = assembly.GetType("Handler");
             // The as cast gives null when Handler does not implement IScriptShield, so the failure
             // shows up at the call as a null reference exception.
-            IScriptShield script = Activator.CreateInstance(type) as IScriptShield;
-            return script;
+            return Activator.CreateInstance(type) as IScriptShield;
         }
 
         #endregion

@@ -49,23 +49,23 @@ namespace MS.Services.Validators
         /// </summary>
         private SqlCommand GetCommand(string serviceName, string atomName, string parameterName, string cacheName)
         {
-            SqlCommand dc = new SqlCommand();
-            dc.CommandText = storedProcedureName;
-            dc.CommandType = CommandType.StoredProcedure;
+            SqlCommand command = new SqlCommand();
+            command.CommandText = storedProcedureName;
+            command.CommandType = CommandType.StoredProcedure;
 
             // Parameter1 - the parameter value
-            dc.Parameters.Add(new SqlParameter("@@Parameter1", null));
+            command.Parameters.Add(new SqlParameter("@@Parameter1", null));
 
             // Return value - used to indicate whether the parameter was valid.
-            SqlParameter dpRV = new SqlParameter();
-            dpRV.ParameterName = "@@RETURN_VALUE";
-            dpRV.SqlDbType = SqlDbType.Int;
-            dpRV.Size = 4;
-            dpRV.Precision = 10;
-            dpRV.Direction = System.Data.ParameterDirection.ReturnValue;
-            dc.Parameters.Add(dpRV);
+            SqlParameter returnValue = new SqlParameter();
+            returnValue.ParameterName = "@@RETURN_VALUE";
+            returnValue.SqlDbType = SqlDbType.Int;
+            returnValue.Size = 4;
+            returnValue.Precision = 10;
+            returnValue.Direction = System.Data.ParameterDirection.ReturnValue;
+            command.Parameters.Add(returnValue);
 
-            return dc;
+            return command;
         }
         #endregion
 

@@ -50,20 +50,20 @@ namespace MS.Services.Validators
         public IScriptValidator GetScriptValidator(string serviceName, string atomName, string parameterName, string cacheName)
         {
             string key = string.Format("ValidatorScript:{0}.{1}.{2}.{3}", serviceName, atomName, parameterName, name);
-            Assembly a = Compilers.Compiler.Compile(serviceName, atomName, data);
+            Assembly assembly = Compilers.Compiler.Compile(serviceName, atomName, data);
 
             // The compiled assembly must contain a type named Handler at the top level with a
             // public parameterless constructor.
-            Type t = a.GetType("Handler");
-            IScriptValidator isv = t == null ? null : Activator.CreateInstance(t) as IScriptValidator;
+            Type type = assembly.GetType("Handler");
+            IScriptValidator validator = type == null ? null : Activator.CreateInstance(type) as IScriptValidator;
             // A missing Handler or an instance of the wrong type is rejected here so the failure
             // names the script instead of throwing a null reference later.
-            if (isv == null)
+            if (validator == null)
             {
                 throw new CompilerCompileException(key, "Validator does not implement 'IScriptValidator'!", null );
             }
 
-            return isv;
+            return validator;
         }
         #endregion
 

@@ -38,12 +38,12 @@ namespace MS.Services.Validators
         /// </summary>
         private XmlDocument GetDocument(string serviceName, string atomName, string parameterName, string cacheName)
         {
-            ICacheManager cm = CacheFactory.GetCacheManager(cacheName);
+            ICacheManager cache = CacheFactory.GetCacheManager(cacheName);
 
-            string name = string.Format("XmlValidator:{0}", url);
+            string key = string.Format("XmlValidator:{0}", url);
 
             // Read once, so a document that expires meanwhile is downloaded again.
-            XmlDocument cached = cm[name] as XmlDocument;
+            XmlDocument cached = cache[key] as XmlDocument;
             if (cached == null)
             {
                 var xmlDoc = new XmlDocument();
@@ -58,7 +58,7 @@ namespace MS.Services.Validators
                 // With expires at zero or less the document is never cached and is downloaded
                 // again on every validation.
                 if (expires > 0)
-                    cm.Add(name, xmlDoc, CacheItemPriority.Normal, null, new AbsoluteTime(new TimeSpan(0, expires, 0)));
+                    cache.Add(key, xmlDoc, CacheItemPriority.Normal, null, new AbsoluteTime(new TimeSpan(0, expires, 0)));
                 cached = xmlDoc;
             }
 
